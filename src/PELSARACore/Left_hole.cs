@@ -12,9 +12,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 using SGSXML;
 
-namespace PELSARACore
-{
-    namespace Game.World.Cabin.Floor2.Hallway
+namespace Game.World.Cabin.Floor2.Hallway
     {
         class Left_hole : View
         {
@@ -97,4 +95,3 @@ namespace PELSARACore
             }
         }
     }
-}

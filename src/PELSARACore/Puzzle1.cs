@@ -16,9 +16,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 using SGSXML;
 
-namespace PELSARACore
-{
-    namespace Game.World.Cabin.Floor2.Hallway
+namespace Game.World.Cabin.Floor2.Hallway
     {
         class Puzzle1 : View
         {
@@ -756,4 +754,3 @@ namespace PELSARACore
             }
         }
     }
-}
