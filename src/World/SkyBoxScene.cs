@@ -606,7 +606,7 @@ namespace Game.World
         public virtual int AddFrontLayerAnimation(Animation2D anim,
                                                   Rectangle dest_rect,
                                                   Animation2D.LOOP_TYPE loop,
-                                                  Animation2D sync_with_anim)
+                                                  Animation2D sync_with_anim = null)
         {
             // A null animation is still added as a layer, but Update and Draw later dereference
             // its m_anim. Play and Update(0) prime the first frame before the first draw.
@@ -700,7 +700,7 @@ namespace Game.World
         public virtual int AddBackLayerAnimation(Animation2D anim,
                                                   Rectangle dest_rect,
                                                   Animation2D.LOOP_TYPE loop,
-                                                  Animation2D sync_with_anim)
+                                                  Animation2D sync_with_anim = null)
         {
             if(anim != null)
             {
@@ -780,7 +780,7 @@ namespace Game.World
         public virtual int AddLeftLayerAnimation(Animation2D anim,
                                                   Rectangle dest_rect,
                                                   Animation2D.LOOP_TYPE loop,
-                                                  Animation2D sync_with_anim)
+                                                  Animation2D sync_with_anim = null)
         {
             if(anim != null)
             {
@@ -860,7 +860,7 @@ namespace Game.World
         public virtual int AddRightLayerAnimation(Animation2D anim,
                                                   Rectangle dest_rect,
                                                   Animation2D.LOOP_TYPE loop,
-                                                  Animation2D sync_with_anim)
+                                                  Animation2D sync_with_anim = null)
         {
             if (anim != null)
             {
@@ -944,7 +944,7 @@ namespace Game.World
         public virtual void AddUpLayerAnimation(Animation2D anim,
                                                   Rectangle dest_rect,
                                                   Animation2D.LOOP_TYPE loop,
-                                                  Animation2D sync_with_anim)
+                                                  Animation2D sync_with_anim = null)
         {
             if (anim != null)
             {
@@ -1018,7 +1018,7 @@ namespace Game.World
         public virtual void AddDownLayerAnimation(Animation2D anim, 
                                                   Rectangle dest_rect,
                                                   Animation2D.LOOP_TYPE loop,
-                                                  Animation2D sync_with_anim)
+                                                  Animation2D sync_with_anim = null)
         {
             if(anim != null)
             {

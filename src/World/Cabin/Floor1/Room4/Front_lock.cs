@@ -26,6 +26,7 @@ namespace Game.World.Cabin.Floor1.Room4
         private Texture2D m_arrow_green;
         private Texture2D m_up_arrow;
         private Texture2D m_down_arrow;
+        private RenderTarget2D m_RT = null;
         /// <summary>
         /// Holds one texture per digit, so a dial's value can be used directly as the index.
         /// </summary>

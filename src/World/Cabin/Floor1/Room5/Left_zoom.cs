@@ -44,7 +44,7 @@ namespace Game.World.Cabin.Floor1.Room5
 
     public override void Setup()
     {
-      m_back_trigger = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), Game.ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
+      m_back_trigger = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
       m_back_trigger.m_camera_rotation = new Vector2( 0.461897f, -1.068402f );
 
       // Rectangle values are doubled to match the half-resolution art.
@@ -54,7 +54,7 @@ namespace Game.World.Cabin.Floor1.Room5
       ct = new CursorTrigger( m_game, new Rectangle( 343, 116 * 2, 367, 128 * 2 ), "Ring",Trigger.TRIGGER_TYPE.USE_SMALL);
       m_triggers.Add( ct );
 
-      ViewTrigger vt = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), Game.ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
+      ViewTrigger vt = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
       vt.m_fade_to_black_speed = 1.0f;
       // Index 2 in m_triggers; it is only fired from Update when the drop timer expires.
       m_triggers.Add( vt );

@@ -66,7 +66,7 @@ namespace Game.World.Cabin.Floor1.Room6
       m_SBS.AddLeftTrigger( sbt );
       m_triggers.Add( sbt );
 
-      ViewTrigger vt = new ViewTrigger( m_game, this, m_room.GetView( "Left_zoom" ), Game.ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
+      ViewTrigger vt = new ViewTrigger( m_game, this, m_room.GetView( "Left_zoom" ), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
       sbt = new SkyBoxCursorTrigger( m_game, m_room.m_CL, m_room.m_content_path + "Collision/left_bed", vt, Trigger.TRIGGER_TYPE.ZOOM);
       m_SBS.AddLeftTrigger( sbt );
       m_triggers.Add( sbt );

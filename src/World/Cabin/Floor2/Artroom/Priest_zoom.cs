@@ -27,7 +27,7 @@ namespace Game.World.Cabin.Floor2.Artroom
 
     public override void Setup()
     {
-      m_back_trigger = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), Game.ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
+      m_back_trigger = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
       // Camera angle that View_1 takes after the fade back.
       m_back_trigger.m_camera_rotation = new Vector2( 0.025f, -4.718747f );
     }

@@ -66,7 +66,7 @@ namespace Game.World.Cabin.Floor2.Artroom
 
     public override void Setup()
     {
-      m_back_trigger = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), Game.ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
+      m_back_trigger = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
       m_back_trigger.m_camera_rotation = new Vector2( 0.224537f, 1.55359f );
 
       // Index 0 in m_triggers; HandleItem enables it only while the bowl holds an item.
@@ -76,7 +76,7 @@ namespace Game.World.Cabin.Floor2.Artroom
 
       // Index 1 in m_triggers; it is never clicked, only fired from Update once the puzzle
       // completes, fading back to View_1 with the drawer sound.
-      ViewTrigger vt = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), Game.ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
+      ViewTrigger vt = new ViewTrigger( m_game, this, m_room.GetView( "View_1" ), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK );
       vt.m_fade_to_black_speed = 0.75f;
       vt.m_sound = m_open_sound;
       vt.m_sound_pitch = -1.0f;

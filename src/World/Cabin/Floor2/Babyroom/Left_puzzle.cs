@@ -549,7 +549,7 @@ namespace Game.World.Cabin.Floor2.Babyroom
                 // Fades are drawn after the static tiles so they cover them.
                 if (m_letter_fades[l] != null)
                 {
-                    if (m_letter_fades[l].m_state == Animation.ANIMATION_STATE.ACTIVE)
+                    if (m_letter_fades[l].m_state == Animation2D.ANIM_STATE.ANIM_STATE_PLAYING)
                     {
                         m_letter_fades[l].Draw(SB, new Rectangle((int)m_letter_positions[l].X,
                                                                  (int)m_letter_positions[l].Y,
