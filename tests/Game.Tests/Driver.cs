@@ -70,6 +70,26 @@ namespace Game.Tests
             return condition();
         }
 
+        /// <summary>
+        /// Skips the intro the way it ends itself.
+        /// </summary>
+        public void StartMenu()
+        {
+            m_game.onIntroFinished();
+            Frames(1);
+        }
+
+        /// <summary>
+        /// A new game from the start menu, moved on to the given area and view.
+        /// </summary>
+        public void Enter(string area, string view)
+        {
+            StartMenu();
+            m_game.onNewGame();
+            m_game.ChangeArea(area, view, false);
+            Frames(2);
+        }
+
         public void Dispose()
         {
             Hold();
