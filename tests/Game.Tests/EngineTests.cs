@@ -13,31 +13,6 @@ namespace Game.Tests
     [Collection("Game")]
     public class EngineTests
     {
-        /// <summary>
-        /// A view that writes down what reaches it.
-        /// </summary>
-        class ProbeView : View
-        {
-            public List<string> m_log = new List<string>();
-
-            public ProbeView(Game game, Area room) : base(game, room)
-            {
-                m_name = "Probe";
-            }
-
-            public override void Reset()
-            {
-                base.Reset();
-                m_log.Add("Reset");
-            }
-
-            public override void HandleEvent(string s_event)
-            {
-                m_log.Add(s_event);
-                base.HandleEvent(s_event);
-            }
-        }
-
         static float Yaw(Game game)
         {
             return ((SkyboxView)game.m_area.m_current_view).m_SBS.m_camera.m_rotation.Y;
