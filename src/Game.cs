@@ -670,8 +670,11 @@ namespace Game
                 return;
             }
 
+            // An answer or a pickup may leave the game.
             m_hud.Update(elapsed);
             m_inventory.Update(elapsed);
+            if (m_area == null)
+                return;
 
             if (m_state == GAME_STATE.ASK_TUTORIAL && m_active_trigger == null && !m_hud.IsShowingText())
             {
@@ -706,6 +709,8 @@ namespace Game
             }
 
             m_area.Update(elapsed);
+            if (m_area == null)
+                return;
             if (m_active_trigger != null)
                 m_active_trigger.Update(elapsed);
 
@@ -759,10 +764,23 @@ namespace Game
 
         #region Draw
 
+        /// <summary>
+        /// The world, with the HUD, inventory and cursor, is drawn into m_RT and shown on the
+        /// back buffer; screens and menus are drawn on the back buffer over it, so a menu that
+        /// presents a frame by hand (the saving notice) shows it. A menu that draws into m_RT
+        /// itself (the controls) has that shown instead. The overlay comes last.
+        /// </summary>
         protected override void Draw(GameTime gameTime)
         {
-            GraphicsDevice.SetRenderTarget(m_RT);
+            bool play = m_state != GAME_STATE.INTRO && m_state != GAME_STATE.START_MENU && m_state != GAME_STATE.OPTIONS &&
+                m_state != GAME_STATE.CONTROLS && m_state != GAME_STATE.EXTRAS;
+            if (play)
+                DrawPlay();
+
+            GraphicsDevice.SetRenderTarget(null);
             GraphicsDevice.Clear(Color.Black);
+            if (play)
+                DrawTarget();
 
             switch (m_state)
             {
@@ -783,23 +801,32 @@ namespace Game
                     m_extras.Draw(m_SB);
                     break;
                 default:
-                    DrawPlay();
+                    if (m_show_game_menu)
+                        m_game_menu.Draw(m_SB);
                     break;
             }
 
-            GraphicsDevice.SetRenderTarget(m_RT);
+            if (GraphicsDevice.GetRenderTargets().Length > 0)
+            {
+                GraphicsDevice.SetRenderTarget(null);
+                DrawTarget();
+            }
             m_overlay.Draw(m_SB);
-
-            GraphicsDevice.SetRenderTarget(null);
-            m_SB.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
-            m_SB.Draw(m_RT, VIEW_RECT, Color.White);
-            m_SB.End();
 
             base.Draw(gameTime);
         }
 
+        protected void DrawTarget()
+        {
+            m_SB.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+            m_SB.Draw(m_RT, VIEW_RECT, Color.White);
+            m_SB.End();
+        }
+
         protected void DrawPlay()
         {
+            GraphicsDevice.SetRenderTarget(m_RT);
+            GraphicsDevice.Clear(Color.Black);
             if (m_area == null)
                 return;
             m_area.Draw(m_SB);
@@ -808,10 +835,8 @@ namespace Game
                 m_active_trigger.Draw(m_SB);
             m_hud.Draw(m_SB);
             m_inventory.Draw(m_SB);
-            if (m_show_cursor)
+            if (m_show_cursor && !m_hud.IsShowingText())
                 m_cursor.Draw(m_SB);
-            if (m_show_game_menu)
-                m_game_menu.Draw(m_SB);
         }
 
         /// <summary>

@@ -20,9 +20,9 @@ namespace Game.Tests
 
         static Color CentrePixel(Game game)
         {
-            Color[] pixels = new Color[game.m_RT.Width * game.m_RT.Height];
-            game.m_RT.GetData(pixels);
-            return pixels[game.m_RT.Width * (game.m_RT.Height / 2) + game.m_RT.Width / 2];
+            Color[] pixels = new Color[1];
+            game.GraphicsDevice.GetBackBufferData(new Rectangle(640, 500, 1, 1), pixels, 0, 1);
+            return pixels[0];
         }
 
         [Fact]
