@@ -564,7 +564,10 @@ namespace Game
 
         #region Update
 
-        protected bool Pressed(bool down, ref bool latch)
+        /// <summary>
+        /// True on the frame a button goes down; the latch holds it until it is let go.
+        /// </summary>
+        public bool Pressed(bool down, ref bool latch)
         {
             if (!down)
             {

@@ -573,19 +573,6 @@ namespace Game.Inventory
 
         #region Update
 
-        protected bool Pressed(bool down, ref bool latch)
-        {
-            if (!down)
-            {
-                latch = false;
-                return false;
-            }
-            if (latch)
-                return false;
-            latch = true;
-            return true;
-        }
-
         public void Update(TimeSpan elapsed)
         {
             if (m_paused)
@@ -608,7 +595,7 @@ namespace Game.Inventory
                         ShowPendingText();
                         // The Y latch is shared with views that read other buttons through it, so
                         // it is left alone while the inventory is switched off.
-                        if (m_game.m_inventory_enabled && Pressed(y_down, ref m_game.m_y_pressed) && CanOpen())
+                        if (m_game.m_inventory_enabled && m_game.Pressed(y_down, ref m_game.m_y_pressed) && CanOpen())
                             Open();
                         break;
                     }
@@ -616,9 +603,9 @@ namespace Game.Inventory
                     {
                         m_ask_item.Update(elapsed);
                         TurnModel(elapsed, KS, GS);
-                        if (Pressed(a_down, ref m_game.m_a_pressed))
+                        if (m_game.Pressed(a_down, ref m_game.m_a_pressed))
                             AcceptPickup();
-                        else if (Pressed(b_down, ref m_game.m_b_pressed))
+                        else if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
                             DeclinePickup();
                         break;
                     }
@@ -632,19 +619,19 @@ namespace Game.Inventory
                     {
                         m_examine_item.Update(elapsed);
                         TurnModel(elapsed, KS, GS);
-                        if (Pressed(b_down, ref m_game.m_b_pressed))
+                        if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
                             m_state = INVENTORY_STATE.OPEN;
-                        else if (Pressed(y_down, ref m_game.m_y_pressed))
+                        else if (m_game.Pressed(y_down, ref m_game.m_y_pressed))
                             Close();
                         break;
                     }
                 case INVENTORY_STATE.USE:
                     {
-                        if (Pressed(a_down, ref m_game.m_a_pressed))
+                        if (m_game.Pressed(a_down, ref m_game.m_a_pressed))
                             UseItem();
-                        else if (Pressed(b_down, ref m_game.m_b_pressed))
+                        else if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
                             Close();
-                        else if (Pressed(y_down, ref m_game.m_y_pressed))
+                        else if (m_game.Pressed(y_down, ref m_game.m_y_pressed))
                         {
                             m_use_item = null;
                             Open();
@@ -666,7 +653,7 @@ namespace Game.Inventory
 
         protected void UpdateOpen(KeyboardState KS, GamePadState GS, bool a_down, bool b_down, bool y_down)
         {
-            if (Pressed(b_down, ref m_game.m_b_pressed) | Pressed(y_down, ref m_game.m_y_pressed))
+            if (m_game.Pressed(b_down, ref m_game.m_b_pressed) | m_game.Pressed(y_down, ref m_game.m_y_pressed))
             {
                 Close();
                 return;
@@ -675,22 +662,22 @@ namespace Game.Inventory
             if (m_items.Count == 0)
                 return;
 
-            if (Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
+            if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
                 m_current = m_current == 0 ? m_items.Count - 1 : m_current - 1;
                 m_message = "";
             }
-            if (Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
+            if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
                 m_current = m_current == m_items.Count - 1 ? 0 : m_current + 1;
                 m_message = "";
             }
-            if (Pressed(GS.DPad.Down == ButtonState.Pressed || GS.ThumbSticks.Left.Y < -0.2f || KS.IsKeyDown(Keys.Down), ref m_game.m_down_pressed))
+            if (m_game.Pressed(GS.DPad.Down == ButtonState.Pressed || GS.ThumbSticks.Left.Y < -0.2f || KS.IsKeyDown(Keys.Down), ref m_game.m_down_pressed))
                 m_selection = m_selection == INVENTORY_SELECTION.COMBINE ? INVENTORY_SELECTION.USE : m_selection + 1;
-            if (Pressed(GS.DPad.Up == ButtonState.Pressed || GS.ThumbSticks.Left.Y > 0.2f || KS.IsKeyDown(Keys.Up), ref m_game.m_up_pressed))
+            if (m_game.Pressed(GS.DPad.Up == ButtonState.Pressed || GS.ThumbSticks.Left.Y > 0.2f || KS.IsKeyDown(Keys.Up), ref m_game.m_up_pressed))
                 m_selection = m_selection == INVENTORY_SELECTION.USE ? INVENTORY_SELECTION.COMBINE : m_selection - 1;
 
-            if (!Pressed(a_down, ref m_game.m_a_pressed))
+            if (!m_game.Pressed(a_down, ref m_game.m_a_pressed))
                 return;
 
             m_message = "";
@@ -731,34 +718,34 @@ namespace Game.Inventory
 
         protected void UpdateCombine(KeyboardState KS, GamePadState GS, bool a_down, bool b_down, bool y_down)
         {
-            if (Pressed(b_down, ref m_game.m_b_pressed))
+            if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
             {
                 m_current = m_combine_first;
                 m_combine_first = -1;
                 m_state = INVENTORY_STATE.OPEN;
                 return;
             }
-            if (Pressed(y_down, ref m_game.m_y_pressed))
+            if (m_game.Pressed(y_down, ref m_game.m_y_pressed))
             {
                 Close();
                 return;
             }
 
             // The first item is skipped while choosing the second.
-            if (Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
+            if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
                 do
                     m_current = m_current == 0 ? m_items.Count - 1 : m_current - 1;
                 while (m_current == m_combine_first);
             }
-            if (Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
+            if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
                 do
                     m_current = m_current == m_items.Count - 1 ? 0 : m_current + 1;
                 while (m_current == m_combine_first);
             }
 
-            if (Pressed(a_down, ref m_game.m_a_pressed))
+            if (m_game.Pressed(a_down, ref m_game.m_a_pressed))
                 CombineItems();
         }
 
