@@ -422,6 +422,9 @@ namespace Game
                     m_inventory_enabled = true;
                     return;
             }
+            // The compass, once found, gets its own hint.
+            if (s_event == "PickupCompass" && m_tutorial_state == TUTORIAL_STATE.NONE)
+                m_tutorial_state = TUTORIAL_STATE.WAIT_FOR_COMPASS;
             // The unlocks are kept where the full version keeps its settings.
             if (s_event.StartsWith("UnlockEnding") && !Guide.IsTrialMode)
                 SaveSettings();
@@ -726,7 +729,11 @@ namespace Game
                 m_area.m_current_view != null && (m_hud.m_state == HUD.HUD_STATE.BACK || m_hud.m_state == HUD.HUD_STATE.CANCEL))
                 ActivateTrigger(m_area.m_current_view.m_back_trigger);
             if (Pressed(GS.Buttons.X == ButtonState.Pressed || KS.IsKeyDown(Keys.C), ref m_x_pressed) && ready && m_inventory.FindItem("Compass"))
+            {
                 m_hud.m_show_compass = !m_hud.m_show_compass;
+                if (m_tutorial_state == TUTORIAL_STATE.WAIT_FOR_COMPASS)
+                    m_tutorial_state = TUTORIAL_STATE.NONE;
+            }
 
             UpdateTutorial(KS, GS);
         }
@@ -753,6 +760,9 @@ namespace Game
                         break;
                     case TUTORIAL_STATE.INVENTORY:
                         m_hud.ShowText("Press Y or I to open the inventory.", true);
+                        break;
+                    case TUTORIAL_STATE.WAIT_FOR_COMPASS:
+                        m_hud.ShowText("Press X or C to show the compass.", true);
                         break;
                 }
                 return;

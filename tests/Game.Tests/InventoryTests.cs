@@ -163,6 +163,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCompassOnceFoundIsShownWithItsKey()
+        {
+            using (Driver d = new Driver())
+            {
+                d.Enter("Outside", "View_1");
+                d.Press(Keys.C);
+                Assert.False(d.m_game.m_hud.m_show_compass);
+
+                Inv(d).AskPickup("Compass");
+                d.Press(Keys.A);
+                Assert.Equal(Game.TUTORIAL_STATE.WAIT_FOR_COMPASS, d.m_game.m_tutorial_state);
+                d.Until(() => d.m_game.m_hud.IsShowingText(), 10);
+                d.Press(Keys.A);
+                d.Press(Keys.C);
+                Assert.True(d.m_game.m_hud.m_show_compass);
+                Assert.Equal(Game.TUTORIAL_STATE.NONE, d.m_game.m_tutorial_state);
+                d.Press(Keys.C);
+                Assert.False(d.m_game.m_hud.m_show_compass);
+            }
+        }
+
+        [Fact]
         public void ADiaryPageIsKeptInTheDiaryAndRead()
         {
             using (Driver d = new Driver())
