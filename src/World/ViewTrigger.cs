@@ -74,11 +74,12 @@ namespace Game
         }
 
         /// <summary>
-        /// Starts the transition unless another one is running.
+        /// Starts the transition unless another one is running and has not switched its view yet.
         /// </summary>
         public override void Activate()
         {
-            if (m_game.m_active_trigger != null)
+            ViewTrigger running = m_game.m_active_trigger as ViewTrigger;
+            if (m_game.m_active_trigger != null && (running == null || running.m_phase == PHASE.TO_BLACK))
             {
                 return;
             }
