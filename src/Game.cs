@@ -672,6 +672,9 @@ namespace Game
 
             m_hud.Update(elapsed);
             m_inventory.Update(elapsed);
+            // An answer to a question may have left the game.
+            if (m_area == null)
+                return;
 
             if (m_state == GAME_STATE.ASK_TUTORIAL && m_active_trigger == null && !m_hud.IsShowingText())
             {
