@@ -216,6 +216,9 @@ namespace Game
         {
             SHOW_EXTRAS_ENDING = 0;
             StartGame(new GameData());
+            // The stick and coin behind Outside_2 start in place; View_2 reads "1" as taken.
+            m_game_data.SetState("Outside.View_2_BackZoom.StickRemoved", "0");
+            m_game_data.SetState("Outside.View_2_BackZoom.CoinRemoved", "0");
             m_game_menu.m_save_disabled = false;
             m_tutorial_state = TUTORIAL_STATE.NONE;
             m_shown_tutorial_state = TUTORIAL_STATE.NONE;
