@@ -173,10 +173,9 @@ namespace Game.Tests
                 Floor1.Door(d, "Floor1.Room1.onUseBackDoor", "Outside.Outside_2", "View_2");
                 Floor1.Door(d, "Outside.View_2.onView_1", "Outside", "View_1");
 
-                // The Start room's door to the river, as its View_1 takes it.
-                g.ChangeArea("River", "View_1", true);
-                d.Frames(5);
-                Assert.Equal("River/View_1", Floor1.Where(d));
+                g.ChangeArea("Start", "View_1", false);
+                d.Frames(2);
+                Floor1.Door(d, "Start.onRightDoor", "River", "View_1");
                 Assert.False(g.m_show_cursor);
                 run.AssertClean();
             }
