@@ -87,8 +87,11 @@ namespace Game.Tests
         static void Answer(Driver d, Keys key)
         {
             Assert.True(d.m_game.m_hud.IsShowingText() || d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP, "nothing asked at " + Where(d));
+            bool pickup = d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP;
             d.Press(key);
-            d.Until(() => !d.m_game.m_hud.IsShowingText() || d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP, 60);
+            bool answered = d.Until(() => pickup ? d.m_game.m_inventory.m_state != Inventory.INVENTORY_STATE.ASK_PICKUP :
+                !d.m_game.m_hud.IsShowingText() || d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP, 60);
+            Assert.True(answered, "still asking at " + Where(d));
         }
 
         public static bool Carries(Driver d, string item)
