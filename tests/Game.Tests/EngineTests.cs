@@ -152,8 +152,8 @@ namespace Game.Tests
                 ViewTrigger trigger = new ViewTrigger(d.m_game, d.m_game.m_area.m_current_view, probe, ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK);
                 trigger.m_event = "Probe.onReset";
 
+                // A repeat while it fades to black is refused.
                 d.m_game.ActivateTrigger(trigger);
-                d.Frames(5);
                 d.m_game.ActivateTrigger(trigger);
                 Assert.True(d.Until(() => d.m_game.m_active_trigger == null, 120));
                 Assert.Same(probe, d.m_game.m_area.m_current_view);
