@@ -306,6 +306,20 @@ namespace Game
             m_song = null;
         }
 
+        /// <summary>
+        /// The area goes with the game: its skybox render targets are static and would otherwise
+        /// outlive this game's graphics device.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_area != null)
+            {
+                m_area.Clear();
+                m_area = null;
+            }
+            base.Dispose(disposing);
+        }
+
         public void onOptionsClosed()
         {
             if (m_state == GAME_STATE.OPTIONS)
