@@ -200,7 +200,8 @@ namespace Game.Tests
             {
                 d.StartMenu();
                 d.m_game.onNewGame();
-                d.Frames(70);
+                // The climb takes A once its first two seconds are over.
+                d.Frames(130);
                 Assert.Equal("IntroClimb", d.Current().m_name);
                 d.Press(Keys.A);
                 d.WaitFor("View_1");
@@ -431,7 +432,7 @@ namespace Game.Tests
                     "Cabin.Floor2.Artroom.Right_bowl_2.Item", "3", "Cabin.Floor2.Artroom.Right_bowl_3.Item", "2");
                 d.m_game.m_inventory.AddItem("Ring");
                 Assert.True(d.Use("Ring"));
-                d.Frames(90);
+                d.Frames(120);
                 Assert.Equal("Right_bowl_1", d.Current().m_name);
                 Assert.Equal("", d.State("Cabin.Floor2.Artroom.Right_hole"));
                 d.Click(0);
