@@ -93,10 +93,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Hold();
-            // The skybox's render targets are shared statics: leaving the area frees them, so
-            // the next Game in this process makes its own.
-            if (m_game.m_area != null)
-                m_game.onGameOver();
             m_game.Dispose();
             Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
             if (Directory.Exists(m_save_dir))
