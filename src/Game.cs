@@ -434,13 +434,14 @@ namespace Game
                 case "Game.onTutorialYes":
                 case "Game.onTutorialNo":
                     m_tutorial_state = s_event == "Game.onTutorialYes" ? TUTORIAL_STATE.MOVE_CURSOR : TUTORIAL_STATE.NONE;
+                    m_game_data.SetState("Game.Tutorial", s_event == "Game.onTutorialYes" ? "1" : "");
                     m_state = GAME_STATE.SCENE;
                     m_update_cursor = true;
                     m_inventory_enabled = true;
                     return;
             }
-            // The compass, once found, gets its own hint.
-            if (s_event == "PickupCompass" && m_tutorial_state == TUTORIAL_STATE.NONE)
+            // With the tutorial taken, the compass, once found, gets its own hint.
+            if (s_event == "PickupCompass" && m_tutorial_state == TUTORIAL_STATE.NONE && m_game_data.GetState("Game.Tutorial") == "1")
                 m_tutorial_state = TUTORIAL_STATE.WAIT_FOR_COMPASS;
             // The unlocks are kept where the full version keeps its settings.
             if (s_event.StartsWith("UnlockEnding") && !Guide.IsTrialMode)

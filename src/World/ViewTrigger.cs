@@ -74,12 +74,13 @@ namespace Game
         }
 
         /// <summary>
-        /// Starts the transition unless another one is running and has not switched its view yet.
+        /// Starts the transition unless it is running already, or another one has not switched its
+        /// view yet.
         /// </summary>
         public override void Activate()
         {
             ViewTrigger running = m_game.m_active_trigger as ViewTrigger;
-            if (m_game.m_active_trigger != null && (running == null || running.m_phase == PHASE.TO_BLACK))
+            if (m_game.m_active_trigger != null && (running == null || running == this || running.m_phase == PHASE.TO_BLACK))
             {
                 return;
             }

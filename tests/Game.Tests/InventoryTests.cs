@@ -171,11 +171,13 @@ namespace Game.Tests
                 d.Press(Keys.C);
                 Assert.False(d.m_game.m_hud.m_show_compass);
 
+                d.m_game.m_game_data.SetState("Game.Tutorial", "1");
                 Inv(d).AskPickup("Compass");
                 d.Press(Keys.A);
                 Assert.Equal(Game.TUTORIAL_STATE.WAIT_FOR_COMPASS, d.m_game.m_tutorial_state);
                 d.Until(() => d.m_game.m_hud.IsShowingText(), 10);
                 d.Press(Keys.A);
+                d.Until(() => !d.m_game.m_hud.IsShowingText(), 60);
                 d.Press(Keys.C);
                 Assert.True(d.m_game.m_hud.m_show_compass);
                 Assert.Equal(Game.TUTORIAL_STATE.NONE, d.m_game.m_tutorial_state);
