@@ -17,7 +17,7 @@ namespace Game.Tests
         public void FirstEntryShutsTheShelfBehindThePlayer()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room4", "View_1");
                 Game g = d.m_game;
@@ -42,7 +42,7 @@ namespace Game.Tests
         public void LockOpensOn423AndTheBriefcaseGivesTheLockpickHalf()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room4", "Front_lock");
                 Game g = d.m_game;
@@ -86,7 +86,7 @@ namespace Game.Tests
         public void BombDefusedOpensTheShelfToRoom3()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
@@ -121,7 +121,7 @@ namespace Game.Tests
         public void BombTimerRunningOutEndsTheGame()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
@@ -161,7 +161,7 @@ namespace Game.Tests
         public void BombTimerStartsWithTheFirstTurnAndThenHoldsThePlayer()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
@@ -196,7 +196,7 @@ namespace Game.Tests
         public void LabyrinthDropsTheCoinThenTheRing()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room5", "Front_zoom");
                 Game g = d.m_game;
@@ -239,7 +239,7 @@ namespace Game.Tests
         public void LabyrinthWallEndsTheRun()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 Floor1.Enter(d, "Cabin.Floor1.Room5", "Front_zoom", "Cabin.Floor1.Room5.Left_zoom.Coin", "0");
                 Game g = d.m_game;
@@ -265,7 +265,7 @@ namespace Game.Tests
         public void SheetUncoversTheToyDog()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room6", "Left_zoom");
                 Game g = d.m_game;

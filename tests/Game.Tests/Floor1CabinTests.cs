@@ -31,7 +31,7 @@ namespace Game.Tests
         public void LockpickOpensTheHatchToTheBasement()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room1", "Hole_zoom");
                 Game g = d.m_game;
@@ -63,7 +63,7 @@ namespace Game.Tests
         public void LockpickNeedsBothHalvesAndStartsOverOnEveryEntry()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room1", "Hole_zoom");
                 Game g = d.m_game;
@@ -112,7 +112,7 @@ namespace Game.Tests
         public void VolumePuzzleWithSixInTheLargeTankGivesTheLightbulb()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room2", "Front_zoom");
                 Game g = d.m_game;
@@ -151,7 +151,7 @@ namespace Game.Tests
         public void VolumePuzzleKeepsTheOverflowAndCancelDrainsFirst()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room2", "VolumePuzzle");
                 Game g = d.m_game;
@@ -196,7 +196,7 @@ namespace Game.Tests
         public void LampsLitInTheirOrderMoveTheShelfFromTheHole()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Cabin.Floor1.Room3", "Left_zoom");
                 Game g = d.m_game;
@@ -228,7 +228,7 @@ namespace Game.Tests
         public void LampSequenceStartsOverWhenAllLampsAreOff()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 Floor1.Enter(d, "Cabin.Floor1.Room3", "View_1", "Cabin.Floor1.Room3.LeftLamp", "1");
                 Game g = d.m_game;

@@ -112,19 +112,15 @@ namespace Game.Tests
 
     /// <summary>
     /// Wraps one test's game: keeps what the game prints, where the views put what goes wrong in
-    /// a frame as "Name.Update: message" or "Name.Draw: message", and clears the area before the
-    /// game goes. SkyBoxScene keeps its render targets in statics that only a Clear drops; left
-    /// alive, they would tie the next test's skyboxes to this game's device.
+    /// a frame as "Name.Update: message" or "Name.Draw: message".
     /// </summary>
     sealed class Floor1Run : IDisposable
     {
-        readonly Driver m_driver;
         readonly TextWriter m_old = Console.Out;
         readonly StringWriter m_log = new StringWriter();
 
-        public Floor1Run(Driver d)
+        public Floor1Run()
         {
-            m_driver = d;
             Console.SetOut(m_log);
         }
 
@@ -136,8 +132,6 @@ namespace Game.Tests
         public void Dispose()
         {
             Console.SetOut(m_old);
-            if (m_driver.m_game.m_area != null)
-                m_driver.m_game.m_area.Clear();
         }
     }
 
@@ -152,7 +146,7 @@ namespace Game.Tests
         public void EveryAreaLoadsFromItsDoor()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Outside", "View_1");
                 Game g = d.m_game;
@@ -192,7 +186,7 @@ namespace Game.Tests
         public void ProgressIsReplayedWhenAnAreaIsEnteredAgain()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 Floor1.Enter(d, "Outside.Outside_2", "View_2",
                     "Outside.View_2.Plank", "0",
@@ -273,7 +267,7 @@ namespace Game.Tests
         public void WellBringsUpTheKeyThenTheCoin()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Outside.Outside_2", "View_2_WallHole");
                 Game g = d.m_game;
@@ -326,7 +320,7 @@ namespace Game.Tests
         public void KeyUnlocksTheDoorToTheCabin()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Outside.Outside_2", "View_2_Door");
                 Game g = d.m_game;
@@ -355,7 +349,7 @@ namespace Game.Tests
         public void HandleComesOnlyAfterTheBucketAndTheWellTakesBothTogether()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Outside.Outside_2", "View_2_WallHole");
                 Game g = d.m_game;
@@ -388,7 +382,7 @@ namespace Game.Tests
         public void StickAndCoinBehindTheYardCanBeTakenInANewGame()
         {
             using (Driver d = new Driver())
-            using (Floor1Run run = new Floor1Run(d))
+            using (Floor1Run run = new Floor1Run())
             {
                 d.Enter("Outside.Outside_2", "View_2");
                 Game g = d.m_game;
