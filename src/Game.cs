@@ -517,8 +517,9 @@ namespace Game
         protected Song GetSong(string index)
         {
             int i;
-            if (int.TryParse(index, out i) && i >= 0 && i < Songs().Length)
-                return Songs()[i];
+            Song[] songs = Songs();
+            if (int.TryParse(index, out i) && i >= 0 && i < songs.Length)
+                return songs[i];
             return null;
         }
 
