@@ -64,9 +64,6 @@ namespace Game
                         m_position = m_length;
                         m_state = ANIM_STATE.ANIM_STATE_STOPPED;
                         break;
-                    case LOOP_TYPE.LOOP:
-                        m_position %= m_length;
-                        break;
                     case LOOP_TYPE.PING_PONG:
                         m_position = Math.Max(0.0, 2 * m_length - m_position);
                         m_direction = -1;

@@ -13,7 +13,6 @@ namespace Game
         public enum LOOP_TYPE
         {
             NO_LOOP,
-            LOOP,
             PING_PONG
         }
 

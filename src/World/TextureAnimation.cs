@@ -43,7 +43,7 @@ namespace Game
         private int m_direction = 1;
 
         /// <summary>
-        /// No caller shows what flag means; it changes nothing here.
+        /// Loads the sheets folder + "0001" to textureCount, one frame each.
         /// </summary>
         public TextureAnimation(Game game, PELSARAContentLoader CL, string folder, int textureCount, bool flag)
             : base(game)
@@ -138,8 +138,6 @@ namespace Game
             {
                 switch (m_loop)
                 {
-                    case LOOP_TYPE.LOOP:
-                        return m_direction > 0 ? first : last;
                     case LOOP_TYPE.PING_PONG:
                         m_direction = -m_direction;
                         return Math.Max(first, Math.Min(frame + m_direction, last));

@@ -31,7 +31,6 @@ namespace Game
             FADE_OUT
         }
 
-        public View m_from = null;
         public View m_to = null;
         public VIEWTRIGGER_ANIM_TYPE m_anim_type = VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK;
 
@@ -68,7 +67,6 @@ namespace Game
         public ViewTrigger(Game game, View from, View to, VIEWTRIGGER_ANIM_TYPE anim)
             : base(game)
         {
-            m_from = from;
             m_to = to;
             m_anim_type = anim;
         }

@@ -28,8 +28,9 @@ namespace Game.Tests
                 Assert.Equal("Start", d.m_game.m_area.m_name);
                 Assert.Equal("IntroClimb", d.m_game.m_area.m_current_view.m_name);
 
-                // The climb takes a skip after its first second.
-                d.Frames(70);
+                // The climb takes a skip once its wait and the first second of the climb are over.
+                View climb = d.m_game.m_area.m_current_view;
+                Assert.True(d.Until(() => Floor2.Get<TimeSpan>(climb, "m_timer") < TimeSpan.Zero, 600));
                 d.Press(Keys.A);
                 Assert.True(d.Until(() => d.m_game.m_state == Game.GAME_STATE.TUTORIAL, 300));
                 Assert.Equal("View_1", d.m_game.m_area.m_current_view.m_name);
@@ -209,32 +210,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnimationsStopLoopOrTurnAtTheirEnds()
+        public void AnimationsStopOrTurnAtTheirEnds()
         {
             using (Driver d = new Driver())
             {
                 d.Enter("Outside", "View_1");
                 string folder = "World/Outside/View_1/Animations/FrontFog/";
                 TextureAnimation once = new TextureAnimation(d.m_game, d.m_game.m_area.m_CL, folder, 1, false);
-                TextureAnimation loop = new TextureAnimation(d.m_game, d.m_game.m_area.m_CL, folder, 1, false);
                 TextureAnimation turn = new TextureAnimation(d.m_game, d.m_game.m_area.m_CL, folder, 1, false);
-                foreach (TextureAnimation a in new[] { once, loop, turn })
+                foreach (TextureAnimation a in new[] { once, turn })
                 {
                     a.UseCombinedFrames(640, 640, 9);
                     a.SetFPS(10);
                 }
                 once.Play(Animation2D.LOOP_TYPE.NO_LOOP);
-                loop.Play(Animation2D.LOOP_TYPE.LOOP);
                 turn.Play(Animation2D.LOOP_TYPE.PING_PONG);
                 for (int i = 0; i < 11; i++)
                 {
-                    foreach (TextureAnimation a in new[] { once, loop, turn })
+                    foreach (TextureAnimation a in new[] { once, turn })
                         a.Update(TimeSpan.FromSeconds(0.1));
                 }
                 Assert.Equal(Animation2D.ANIM_STATE.ANIM_STATE_STOPPED, once.m_state);
                 Assert.Equal(8, once.m_current_frame);
-                Assert.Equal(Animation2D.ANIM_STATE.ANIM_STATE_PLAYING, loop.m_state);
-                Assert.True(loop.m_current_frame < 4);
                 Assert.Equal(Animation2D.ANIM_STATE.ANIM_STATE_PLAYING, turn.m_state);
                 Assert.True(turn.m_current_frame > 4 && turn.m_current_frame < 8);
 

@@ -843,7 +843,7 @@ namespace Game.Tests
                 Assert.Equal(8, d.Current().m_current_scene);
                 d.HurryTo("TheEnd");
                 d.Settle();
-                d.Press(Keys.Enter);
+                d.Press(Keys.Enter, 6);
                 Assert.Equal(Game.GAME_STATE.START_MENU, d.m_game.m_state);
                 Assert.Null(d.m_game.m_area);
             }

@@ -64,6 +64,8 @@ namespace Game.World.White
 
                 if (GamePad.GetState(Game.PLAYER_INDEX).Buttons.Start == ButtonState.Pressed || currentKeyboardState.IsKeyDown(Keys.Enter))
                 {
+                    // The start menu must not read the same held Enter as a new press.
+                    m_game.m_a_pressed = true;
                     m_game.onGameOver();
                 }
             }
