@@ -80,14 +80,30 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new game from the start menu, moved on to the given area and view.
+        /// A new game from the start menu, moved on to the given area and view, with game data
+        /// states (key, value, ...) set before the area loads, as a load would have them.
         /// </summary>
-        public void Enter(string area, string view)
+        public void Enter(string area, string view, params string[] states)
         {
             StartMenu();
             m_game.onNewGame();
+            for (int i = 0; i + 1 < states.Length; i += 2)
+                m_game.m_game_data.SetState(states[i], states[i + 1]);
             m_game.ChangeArea(area, view, false);
             Frames(2);
+        }
+
+        /// <summary>
+        /// The private state of a view where nothing public shows it.
+        /// </summary>
+        public static object Get(object o, string field)
+        {
+            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static void Set(object o, string field, object value)
+        {
+            o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
         }
 
         public void Dispose()

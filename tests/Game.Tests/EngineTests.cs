@@ -30,7 +30,7 @@ namespace Game.Tests
 
                 // The climb takes a skip once its wait and the first second of the climb are over.
                 View climb = d.m_game.m_area.m_current_view;
-                Assert.True(d.Until(() => Floor2.Get<TimeSpan>(climb, "m_timer") < TimeSpan.Zero, 600));
+                Assert.True(d.Until(() => (TimeSpan)Driver.Get(climb, "m_timer") < TimeSpan.Zero, 600));
                 d.Press(Keys.A);
                 Assert.True(d.Until(() => d.m_game.m_state == Game.GAME_STATE.TUTORIAL, 300));
                 Assert.Equal("View_1", d.m_game.m_area.m_current_view.m_name);

@@ -24,7 +24,7 @@ namespace Game.Tests
                 Assert.False(g.m_input_enabled);
                 Floor1.Reach(d, "Shelf", 300);
                 Floor1.Arrive(d, "View_1", 600);
-                Assert.Equal("0", Floor1.State(d, "Cabin.Floor1.Room4.Shelf"));
+                Assert.Equal("0", d.State("Cabin.Floor1.Room4.Shelf"));
                 Assert.True(g.m_input_enabled);
 
                 g.HandleEvent("Room4.onShelf");
@@ -50,16 +50,16 @@ namespace Game.Tests
                 // and 0 to 3, then the middle one down to 2.
                 foreach (Keys key in new Keys[] { Keys.Down, Keys.Down, Keys.Down, Keys.Left, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Left, Keys.Down })
                     d.Press(key);
-                Assert.Equal("", Floor1.State(d, "Cabin.Floor1.Room4.BriefcaseUnlocked"));
+                Assert.Equal("", d.State("Cabin.Floor1.Room4.BriefcaseUnlocked"));
                 d.Press(Keys.Down);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room4.BriefcaseUnlocked"));
+                Assert.Equal("1", d.State("Cabin.Floor1.Room4.BriefcaseUnlocked"));
                 Floor1.Arrive(d, "Briefcase_open", 300);
 
                 g.HandleEvent("Lockpick1");
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "Lockpick1"));
-                Assert.Equal("0", Floor1.State(d, "Cabin.Floor1.Room4.Lockpick"));
-                Assert.False(Floor1.View(d).m_triggers[2].m_enabled);
+                Assert.Equal("0", d.State("Cabin.Floor1.Room4.Lockpick"));
+                Assert.False(d.Current().m_triggers[2].m_enabled);
                 run.AssertClean();
             }
         }
@@ -67,7 +67,7 @@ namespace Game.Tests
         static void Turn(Driver d, View bomb, Keys key)
         {
             d.Press(key);
-            Assert.True(d.Until(() => !Floor1.Get(bomb, "m_state").ToString().StartsWith("ROTATING"), 120));
+            Assert.True(d.Until(() => !Driver.Get(bomb, "m_state").ToString().StartsWith("ROTATING"), 120));
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Game.Tests
             d.m_game.m_cursor.m_pos = new Vector2((r.X + 10) * 2, (r.Y + 10) * 2);
             d.Frames(1);
             d.Press(Keys.A);
-            Assert.Equal("ROTATE_PLATE", Floor1.Get(bomb, "m_state").ToString());
+            Assert.Equal("ROTATE_PLATE", Driver.Get(bomb, "m_state").ToString());
         }
 
         [Fact]
@@ -90,7 +90,7 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
-                View bomb = Floor1.View(d);
+                View bomb = d.Current();
                 Assert.True(g.m_area.HandleUseEvent("Screwdriver"));
                 // Plate number and the turns that bring its red and blue runs together.
                 string[] plan = { "1R", "2L", "3RR", "4RR", "5R", "6R", "7RR", "8R", "9R", "10RR", "12R", "13L", "14R", "15RR", "16RR" };
@@ -100,15 +100,15 @@ namespace Game.Tests
                     Select(d, bomb, int.Parse(step.Substring(0, step.Length - turns.Length)));
                     foreach (char c in turns)
                         Turn(d, bomb, c == 'R' ? Keys.Right : Keys.Left);
-                    if (Floor1.Get(bomb, "m_state").ToString() == "ROTATE_PLATE")
+                    if (Driver.Get(bomb, "m_state").ToString() == "ROTATE_PLATE")
                         d.Press(Keys.A);
                 }
-                Assert.Equal("COMPLETED", Floor1.Get(bomb, "m_state").ToString());
+                Assert.Equal("COMPLETED", Driver.Get(bomb, "m_state").ToString());
 
                 Floor1.Reach(d, "ShelfOpen", 300);
                 Floor1.Arrive(d, "View_1", 600);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room4.Shelf"));
-                Assert.False(Floor1.View(d).m_triggers[2].m_enabled);
+                Assert.Equal("1", d.State("Cabin.Floor1.Room4.Shelf"));
+                Assert.False(d.Current().m_triggers[2].m_enabled);
                 g.HandleEvent("Room4.onShelf");
                 Floor1.Yes(d);
                 d.Frames(2);
@@ -125,13 +125,13 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
-                View bomb = Floor1.View(d);
+                View bomb = d.Current();
                 g.m_area.HandleUseEvent("Screwdriver");
                 Select(d, bomb, 1);
                 Turn(d, bomb, Keys.Right);
                 // The two minutes but half a second have passed.
-                Floor1.Set(bomb, "m_timer", TimeSpan.FromSeconds(0.5));
-                Assert.True(d.Until(() => Floor1.Get(bomb, "m_state").ToString() == "FAILED", 60));
+                Driver.Set(bomb, "m_timer", TimeSpan.FromSeconds(0.5));
+                Assert.True(d.Until(() => Driver.Get(bomb, "m_state").ToString() == "FAILED", 60));
                 Floor1.Arrive(d, "GameOver", 400);
                 Assert.False(g.m_game_menu_enabled);
                 Assert.True(g.m_hud.IsShowingText());
@@ -145,7 +145,7 @@ namespace Game.Tests
 
         static string Cables(View bomb, int index)
         {
-            object plate = ((IList)Floor1.Get(bomb, "m_plates"))[index];
+            object plate = ((IList)Driver.Get(bomb, "m_plates"))[index];
             Array cables = (Array)plate.GetType().GetField("m_cables").GetValue(plate);
             string s = "";
             foreach (object cable in cables)
@@ -165,7 +165,7 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
-                View bomb = Floor1.View(d);
+                View bomb = d.Current();
                 Assert.False(bomb.m_triggers[0].m_enabled);
                 g.m_area.HandleUseEvent("Screwdriver");
                 Assert.True(bomb.m_triggers[16].m_enabled);
@@ -174,9 +174,9 @@ namespace Game.Tests
                 Select(d, bomb, 1);
                 Assert.False(bomb.m_back_trigger.m_enabled);
                 d.Press(Keys.B);
-                Assert.Equal("SELECT_PLATE", Floor1.Get(bomb, "m_state").ToString());
+                Assert.Equal("SELECT_PLATE", Driver.Get(bomb, "m_state").ToString());
                 Assert.True(bomb.m_back_trigger.m_enabled);
-                Assert.Equal(TimeSpan.FromMinutes(2), (TimeSpan)Floor1.Get(bomb, "m_timer"));
+                Assert.Equal(TimeSpan.FromMinutes(2), (TimeSpan)Driver.Get(bomb, "m_timer"));
 
                 string before = Cables(bomb, 0);
                 Select(d, bomb, 1);
@@ -184,9 +184,9 @@ namespace Game.Tests
                 Assert.NotEqual(before, Cables(bomb, 0));
                 Turn(d, bomb, Keys.Left);
                 Assert.Equal(before, Cables(bomb, 0));
-                Assert.True((TimeSpan)Floor1.Get(bomb, "m_timer") < TimeSpan.FromMinutes(2));
+                Assert.True((TimeSpan)Driver.Get(bomb, "m_timer") < TimeSpan.FromMinutes(2));
                 d.Press(Keys.A);
-                Assert.Equal("SELECT_PLATE", Floor1.Get(bomb, "m_state").ToString());
+                Assert.Equal("SELECT_PLATE", Driver.Get(bomb, "m_state").ToString());
                 Assert.False(bomb.m_back_trigger.m_enabled);
                 run.AssertClean();
             }
@@ -207,18 +207,18 @@ namespace Game.Tests
                 d.Hold(Keys.Left);
                 Floor1.Reach(d, "Left_zoom", 600);
                 d.Hold();
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room5.Left_zoom.Coin"));
+                Assert.Equal("1", d.State("Cabin.Floor1.Room5.Left_zoom.Coin"));
                 Floor1.Arrive(d, "View_1", 600);
-                Assert.True(Floor1.View(d).m_triggers[0].m_enabled);
+                Assert.True(d.Current().m_triggers[0].m_enabled);
 
                 // Back in the room the flashlight opens the labyrinth only over the front.
-                Assert.True(d.Until(() => g.m_over_trigger == Floor1.View(d).m_triggers[2], 20));
+                Assert.True(d.Until(() => g.m_over_trigger == d.Current().m_triggers[2], 20));
                 Assert.True(g.m_area.HandleUseEvent("Flashlight"));
                 Floor1.Arrive(d, "LabyrinthPuzzle", 200);
                 g.m_cursor.m_pos = new Vector2(160, 580);
                 Floor1.Reach(d, "Left_zoom", 200);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room5.Left_zoom.Ring"));
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor2.Hallway.ShowLisey"));
+                Assert.Equal("1", d.State("Cabin.Floor1.Room5.Left_zoom.Ring"));
+                Assert.Equal("1", d.State("Cabin.Floor2.Hallway.ShowLisey"));
                 Floor1.Arrive(d, "View_1", 600);
 
                 g.m_area.SetCurrentView(g.m_area.GetView("Left_zoom"));
@@ -241,21 +241,21 @@ namespace Game.Tests
             using (Driver d = new Driver())
             using (Floor1Run run = new Floor1Run())
             {
-                Floor1.Enter(d, "Cabin.Floor1.Room5", "Front_zoom", "Cabin.Floor1.Room5.Left_zoom.Coin", "0");
+                d.Enter("Cabin.Floor1.Room5", "Front_zoom", "Cabin.Floor1.Room5.Left_zoom.Coin", "0");
                 Game g = d.m_game;
                 g.m_inventory.AddItem("Flashlight");
                 g.m_area.HandleUseEvent("Flashlight");
                 Floor1.Arrive(d, "LabyrinthPuzzle", 200);
-                View maze = Floor1.View(d);
+                View maze = d.Current();
                 g.m_cursor.m_pos = new Vector2(400, 340);
                 d.Frames(3);
-                Assert.Equal("PLAYING", Floor1.Get(maze, "m_state").ToString());
-                Assert.Equal("0", Floor1.State(d, "Cabin.Floor1.Room5.Left_zoom.Coin"));
+                Assert.Equal("PLAYING", Driver.Get(maze, "m_state").ToString());
+                Assert.Equal("0", d.State("Cabin.Floor1.Room5.Left_zoom.Coin"));
 
-                Color[] walls = (Color[])Floor1.Get(maze, "m_collision_pixels");
+                Color[] walls = (Color[])Driver.Get(maze, "m_collision_pixels");
                 walls[200 + 170 * 640] = Color.Black;
                 d.Frames(1);
-                Assert.Equal("FAILED", Floor1.Get(maze, "m_state").ToString());
+                Assert.Equal("FAILED", Driver.Get(maze, "m_state").ToString());
                 Floor1.Arrive(d, "View_1", 300);
                 run.AssertClean();
             }
@@ -269,22 +269,22 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor1.Room6", "Left_zoom");
                 Game g = d.m_game;
-                Assert.False(Floor1.View(d).m_triggers[1].m_enabled);
+                Assert.False(d.Current().m_triggers[1].m_enabled);
                 // The cursor starts on the sheet.
                 d.Press(Keys.A);
                 Floor1.Yes(d);
-                Assert.Equal(1, Floor1.View(d).m_current_scene);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room6.Left_zoom.SheetMoved"));
+                Assert.Equal(1, d.Current().m_current_scene);
+                Assert.Equal("1", d.State("Cabin.Floor1.Room6.Left_zoom.SheetMoved"));
 
                 g.m_cursor.m_pos = new Vector2(600, 200);
                 d.Press(Keys.A);
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "ToyDog"));
-                Assert.Equal("0", Floor1.State(d, "Cabin.Floor1.Room6.Left_zoom.Toy"));
+                Assert.Equal("0", d.State("Cabin.Floor1.Room6.Left_zoom.Toy"));
 
                 d.Press(Keys.B);
                 Floor1.Arrive(d, "View_1", 300);
-                Assert.False(Floor1.View(d).m_triggers[4].m_enabled);
+                Assert.False(d.Current().m_triggers[4].m_enabled);
                 run.AssertClean();
             }
         }

@@ -20,11 +20,11 @@ namespace Game.Tests
         {
             bool left = d.Until(() =>
             {
-                Floor1.Set(puzzle, "m_ls_goal", Vector2.Zero);
-                Floor1.Set(puzzle, "m_rs_goal", Vector2.Zero);
-                return Floor1.View(d) != puzzle;
+                Driver.Set(puzzle, "m_ls_goal", Vector2.Zero);
+                Driver.Set(puzzle, "m_rs_goal", Vector2.Zero);
+                return d.Current() != puzzle;
             }, 600);
-            Assert.True(left, "still picking plate " + Floor1.Get(puzzle, "m_current_plate"));
+            Assert.True(left, "still picking plate " + Driver.Get(puzzle, "m_current_plate"));
         }
 
         [Fact]
@@ -37,15 +37,15 @@ namespace Game.Tests
                 Game g = d.m_game;
                 d.Press(Keys.A);
                 Floor1.Yes(d);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room1.CarpetMoved"));
+                Assert.Equal("1", d.State("Cabin.Floor1.Room1.CarpetMoved"));
 
                 g.m_inventory.AddItem("Lockpick");
                 Assert.True(g.m_area.HandleUseEvent("Lockpick"));
                 Floor1.Arrive(d, "LockpickPuzzle", 200);
-                PickEveryPlate(d, Floor1.View(d));
+                PickEveryPlate(d, d.Current());
                 Floor1.Arrive(d, "Hole_zoom", 200);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room1.HatchUnlocked"));
-                Assert.Equal(2, Floor1.View(d).m_current_scene);
+                Assert.Equal("1", d.State("Cabin.Floor1.Room1.HatchUnlocked"));
+                Assert.Equal(2, d.Current().m_current_scene);
 
                 d.Press(Keys.A);
                 Floor1.Yes(d);
@@ -76,36 +76,37 @@ namespace Game.Tests
 
                 Assert.True(g.m_area.HandleUseEvent("Lockpick"));
                 Floor1.Arrive(d, "LockpickPuzzle", 200);
-                View puzzle = Floor1.View(d);
+                View puzzle = d.Current();
                 Assert.True(d.Until(() =>
                 {
-                    if ((int)Floor1.Get(puzzle, "m_current_plate") == 2)
+                    if ((int)Driver.Get(puzzle, "m_current_plate") == 2)
                         return true;
-                    Floor1.Set(puzzle, "m_ls_goal", Vector2.Zero);
-                    Floor1.Set(puzzle, "m_rs_goal", Vector2.Zero);
+                    Driver.Set(puzzle, "m_ls_goal", Vector2.Zero);
+                    Driver.Set(puzzle, "m_rs_goal", Vector2.Zero);
                     return false;
                 }, 200));
                 d.Press(Keys.B);
                 Floor1.Arrive(d, "Hole_zoom", 300);
-                Assert.Equal("", Floor1.State(d, "Cabin.Floor1.Room1.HatchUnlocked"));
+                Assert.Equal("", d.State("Cabin.Floor1.Room1.HatchUnlocked"));
 
                 Assert.True(g.m_area.HandleUseEvent("Lockpick"));
                 Floor1.Arrive(d, "LockpickPuzzle", 200);
-                Assert.Equal(0, (int)Floor1.Get(puzzle, "m_current_plate"));
-                Assert.Equal("PICKING", Floor1.Get(puzzle, "m_state").ToString());
+                Assert.Equal(0, (int)Driver.Get(puzzle, "m_current_plate"));
+                Assert.Equal("PICKING", Driver.Get(puzzle, "m_state").ToString());
+                run.AssertClean();
             }
         }
 
         static void Pour(Driver d, View puzzle, int button)
         {
             d.m_game.HandleEvent("VolumePuzzle.onButton" + button);
-            Assert.True(d.Until(() => Floor1.Get(puzzle, "m_state").ToString() == "WAIT" || Floor1.Get(puzzle, "m_state").ToString() == "COMPLETED", 600));
+            Assert.True(d.Until(() => Driver.Get(puzzle, "m_state").ToString() == "WAIT" || Driver.Get(puzzle, "m_state").ToString() == "COMPLETED", 600));
         }
 
         static string Levels(View puzzle)
         {
-            return Floor1.Get(puzzle, "m_fluid1_level") + " " + Floor1.Get(puzzle, "m_fluid2_level") + " " +
-                Floor1.Get(puzzle, "m_fluid3_level") + " " + Floor1.Get(puzzle, "m_fluid4_level");
+            return Driver.Get(puzzle, "m_fluid1_level") + " " + Driver.Get(puzzle, "m_fluid2_level") + " " +
+                Driver.Get(puzzle, "m_fluid3_level") + " " + Driver.Get(puzzle, "m_fluid4_level");
         }
 
         [Fact]
@@ -120,25 +121,25 @@ namespace Game.Tests
                 Assert.True(g.m_area.HandleUseEvent("Pipe"));
                 Assert.False(Floor1.Carries(d, "Pipe"));
                 Floor1.Arrive(d, "VolumePuzzle", 200);
-                View puzzle = Floor1.View(d);
+                View puzzle = d.Current();
                 foreach (int button in new int[] { 1, 2, 4, 1, 4 })
                     Pour(d, puzzle, button);
                 Assert.Equal("6 5 0 5", Levels(puzzle));
 
                 Floor1.Reach(d, "PuzzleCompleted");
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room2.PuzzleCompleted"));
+                Assert.Equal("1", d.State("Cabin.Floor1.Room2.PuzzleCompleted"));
                 Floor1.Reach(d, "PuzzleCompleted2", 300);
                 Floor1.Reach(d, "PuzzleCompleted3", 300);
                 Floor1.Arrive(d, "View_1", 400);
                 Assert.True(g.m_input_enabled);
-                Assert.False(Floor1.View(d).m_triggers[0].m_enabled);
-                Assert.False(Floor1.View(d).m_triggers[1].m_enabled);
+                Assert.False(d.Current().m_triggers[0].m_enabled);
+                Assert.False(d.Current().m_triggers[1].m_enabled);
 
                 g.m_area.SetCurrentView(g.m_area.GetView("Left_zoom"));
                 g.HandleEvent("Lightbulb");
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "Lightbulb"));
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room2.LightbulbRemoved"));
+                Assert.Equal("1", d.State("Cabin.Floor1.Room2.LightbulbRemoved"));
                 run.AssertClean();
             }
         }
@@ -155,25 +156,25 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor1.Room2", "VolumePuzzle");
                 Game g = d.m_game;
-                View puzzle = Floor1.View(d);
+                View puzzle = d.Current();
                 g.HandleEvent("VolumePuzzle.onButton1");
                 g.HandleEvent("VolumePuzzle.onButton2");
                 Assert.Equal("8 0 0 0", Levels(puzzle));
-                Assert.True(d.Until(() => Floor1.Get(puzzle, "m_state").ToString() == "WAIT", 600));
+                Assert.True(d.Until(() => Driver.Get(puzzle, "m_state").ToString() == "WAIT", 600));
                 Pour(d, puzzle, 3);
                 Assert.Equal("5 0 3 0", Levels(puzzle));
                 g.HandleEvent("VolumePuzzle.onButton3");
-                Assert.Equal("WAIT", Floor1.Get(puzzle, "m_state").ToString());
+                Assert.Equal("WAIT", Driver.Get(puzzle, "m_state").ToString());
                 Pour(d, puzzle, 2);
                 Assert.Equal("0 5 3 0", Levels(puzzle));
                 g.HandleEvent("VolumePuzzle.onButton4");
-                Assert.Equal("WAIT", Floor1.Get(puzzle, "m_state").ToString());
+                Assert.Equal("WAIT", Driver.Get(puzzle, "m_state").ToString());
 
                 d.Press(Keys.B);
-                Assert.Equal("DRAIN_FLUID", Floor1.Get(puzzle, "m_state").ToString());
+                Assert.Equal("DRAIN_FLUID", Driver.Get(puzzle, "m_state").ToString());
                 Assert.Equal("0 0 0 0", Levels(puzzle));
                 Floor1.Arrive(d, "View_1", 600);
-                Assert.Equal("", Floor1.State(d, "Cabin.Floor1.Room2.PuzzleCompleted"));
+                Assert.Equal("", d.State("Cabin.Floor1.Room2.PuzzleCompleted"));
                 run.AssertClean();
             }
         }
@@ -203,14 +204,14 @@ namespace Game.Tests
                 g.m_inventory.AddItem("Lightbulb");
                 Assert.True(g.m_area.HandleUseEvent("Lightbulb"));
                 Floor1.Arrive(d, "View_1", 600);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room3.LeftLamp"));
-                Assert.True(Floor1.View(d).m_triggers[3].m_enabled);
+                Assert.Equal("1", d.State("Cabin.Floor1.Room3.LeftLamp"));
+                Assert.True(d.Current().m_triggers[3].m_enabled);
 
                 Lamps(d, "NSWEEWN");
                 Floor1.Arrive(d, "Shelf", 200);
                 Floor1.Arrive(d, "View_1", 600);
-                Assert.Equal("1", Floor1.State(d, "Cabin.Floor1.Room3.ShelfMoved"));
-                Assert.True(Floor1.View(d).m_triggers[0].m_enabled);
+                Assert.Equal("1", d.State("Cabin.Floor1.Room3.ShelfMoved"));
+                Assert.True(d.Current().m_triggers[0].m_enabled);
 
                 g.HandleEvent("Room3.onAskHole");
                 Floor1.Yes(d);
@@ -230,13 +231,14 @@ namespace Game.Tests
             using (Driver d = new Driver())
             using (Floor1Run run = new Floor1Run())
             {
-                Floor1.Enter(d, "Cabin.Floor1.Room3", "View_1", "Cabin.Floor1.Room3.LeftLamp", "1");
+                d.Enter("Cabin.Floor1.Room3", "View_1", "Cabin.Floor1.Room3.LeftLamp", "1");
                 Game g = d.m_game;
                 Lamps(d, "SNSWEEWN");
                 Assert.Null(g.m_active_trigger);
-                Assert.Equal("", (string)Floor1.Get(Floor1.View(d), "m_combination"));
+                Assert.Equal("", (string)Driver.Get(d.Current(), "m_combination"));
                 Lamps(d, "NSWEEWN");
-                Assert.Same(Floor1.View(d).m_triggers[7], g.m_active_trigger);
+                Assert.Same(d.Current().m_triggers[7], g.m_active_trigger);
+                run.AssertClean();
             }
         }
     }

@@ -8,35 +8,11 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Helpers of the Floor1 tests: entering with saved states, waiting for a view, answering the
-    /// HUD or a pickup, and the private state of a puzzle view where nothing public shows it.
+    /// Helpers of the Floor1 tests: waiting for a view, going through a door, and answering the
+    /// HUD or a pickup.
     /// </summary>
     static class Floor1
     {
-        /// <summary>
-        /// A new game moved on to the area and view, with game data states (key, value, ...) set
-        /// before the area loads, as a load would have them.
-        /// </summary>
-        public static void Enter(Driver d, string area, string view, params string[] states)
-        {
-            d.StartMenu();
-            d.m_game.onNewGame();
-            for (int i = 0; i + 1 < states.Length; i += 2)
-                d.m_game.m_game_data.SetState(states[i], states[i + 1]);
-            d.m_game.ChangeArea(area, view, false);
-            d.Frames(2);
-        }
-
-        public static View View(Driver d)
-        {
-            return d.m_game.m_area.m_current_view;
-        }
-
-        public static string State(Driver d, string key)
-        {
-            return d.m_game.m_game_data.GetState(key);
-        }
-
         public static string Where(Driver d)
         {
             Area area = d.m_game.m_area;
@@ -48,7 +24,7 @@ namespace Game.Tests
         /// </summary>
         public static void Arrive(Driver d, string view, int max_frames = 900)
         {
-            bool arrived = d.Until(() => d.m_game.m_area != null && View(d).m_name == view && d.m_game.m_active_trigger == null, max_frames);
+            bool arrived = d.Until(() => d.m_game.m_area != null && d.Current().m_name == view && d.m_game.m_active_trigger == null, max_frames);
             Assert.True(arrived, "expected " + view + ", at " + Where(d));
         }
 
@@ -57,7 +33,7 @@ namespace Game.Tests
         /// </summary>
         public static void Reach(Driver d, string view, int max_frames = 600)
         {
-            Assert.True(d.Until(() => d.m_game.m_area != null && View(d).m_name == view, max_frames), "expected " + view + ", at " + Where(d));
+            Assert.True(d.Until(() => d.m_game.m_area != null && d.Current().m_name == view, max_frames), "expected " + view + ", at " + Where(d));
         }
 
         /// <summary>
@@ -99,15 +75,6 @@ namespace Game.Tests
             return d.m_game.m_inventory.GetItemIds().Contains(item);
         }
 
-        public static object Get(object o, string field)
-        {
-            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        public static void Set(object o, string field, object value)
-        {
-            o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-        }
     }
 
     /// <summary>
@@ -188,7 +155,7 @@ namespace Game.Tests
             using (Driver d = new Driver())
             using (Floor1Run run = new Floor1Run())
             {
-                Floor1.Enter(d, "Outside.Outside_2", "View_2",
+                d.Enter("Outside.Outside_2", "View_2",
                     "Outside.View_2.Plank", "0",
                     "Outside.View_2_WallHole.Bucket", "0",
                     "Outside.View_2_WallHole.BucketHandle", "0",
@@ -221,17 +188,17 @@ namespace Game.Tests
                 Assert.Equal(2, hole.m_current_scene);
                 Assert.True(hole.m_triggers[3].m_enabled);
                 Assert.False(hole.m_triggers[1].m_enabled);
-                Assert.True(Floor1.View(d).m_triggers[4].m_enabled);
+                Assert.True(d.Current().m_triggers[4].m_enabled);
 
                 Floor1.Door(d, "Floor1.Room1.onLeftDoor", "Cabin.Floor1.Room2", "View_1");
-                Assert.False(Floor1.View(d).m_triggers[0].m_enabled);
-                Assert.False(Floor1.View(d).m_triggers[1].m_enabled);
+                Assert.False(d.Current().m_triggers[0].m_enabled);
+                Assert.False(d.Current().m_triggers[1].m_enabled);
                 View bulb = d.m_game.m_area.GetView("Left_zoom");
                 Assert.Equal(1, bulb.m_current_scene);
                 Assert.True(bulb.m_triggers[0].m_enabled);
 
                 Floor1.Door(d, "Room2.onRightDoor", "Cabin.Floor1.Room3", "View_1");
-                View room3 = Floor1.View(d);
+                View room3 = d.Current();
                 Assert.True(room3.m_triggers[0].m_enabled);
                 Assert.False(room3.m_triggers[2].m_enabled);
                 for (int i = 3; i <= 6; i++)
@@ -239,19 +206,20 @@ namespace Game.Tests
 
                 d.m_game.ChangeArea("Cabin.Floor1.Room5", "View_1", true);
                 d.Frames(2);
-                Assert.False(Floor1.View(d).m_triggers[0].m_enabled);
-                Assert.True(Floor1.View(d).m_triggers[1].m_enabled);
+                Assert.False(d.Current().m_triggers[0].m_enabled);
+                Assert.True(d.Current().m_triggers[1].m_enabled);
                 View drops = d.m_game.m_area.GetView("Left_zoom");
                 Assert.False(drops.m_triggers[0].m_enabled);
                 Assert.True(drops.m_triggers[1].m_enabled);
 
                 Floor1.Door(d, "Room5.onLeftDoor", "Cabin.Floor1.Room6", "View_1");
-                Assert.False(Floor1.View(d).m_triggers[4].m_enabled);
+                Assert.False(d.Current().m_triggers[4].m_enabled);
                 View bed = d.m_game.m_area.GetView("Left_zoom");
                 Assert.Equal(1, bed.m_current_scene);
                 Assert.False(bed.m_triggers[0].m_enabled);
                 Assert.False(bed.m_triggers[1].m_enabled);
-                Assert.True((bool)Floor1.Get(bed, "m_remove_toy"));
+                Assert.True((bool)Driver.Get(bed, "m_remove_toy"));
+                run.AssertClean();
             }
         }
     }
@@ -269,24 +237,42 @@ namespace Game.Tests
             using (Driver d = new Driver())
             using (Floor1Run run = new Floor1Run())
             {
-                d.Enter("Outside.Outside_2", "View_2_WallHole");
+                d.Enter("Outside.Outside_2", "View_2");
                 Game g = d.m_game;
+                g.HandleEvent("Plank");
+                Floor1.Yes(d);
+                g.m_area.SetCurrentView(g.m_area.GetView("View_2_WallHole"));
+                d.Frames(1);
                 g.HandleEvent("Bucket");
                 Floor1.Yes(d);
-                g.m_inventory.AddItem("Plank");
-                Assert.True(g.m_area.HandleUseEvent("Plank"));
+                Assert.Equal("0", d.State("Outside.View_2_WallHole.Bucket"));
+
+                // The plank, left of the bucket last taken, used on the hole through the inventory.
+                d.Press(Keys.I);
+                d.Press(Keys.Left);
+                d.Press(Keys.A);
+                Assert.Equal(Inventory.INVENTORY_STATE.USE, g.m_inventory.m_state);
+                d.Press(Keys.A);
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "Bucket") && Floor1.Carries(d, "BucketHandle"));
+                Assert.Equal(2, d.Current().m_current_scene);
 
-                // Combine the handle, the item last taken, with the bucket through the inventory.
+                // The handle, the item last taken, doesn't go with the plank that comes next; the
+                // bucket after it takes the handle's own rule.
                 d.Press(Keys.I);
-                d.Press(Keys.Down);
-                d.Press(Keys.Down);
+                d.Press(Keys.Up);
                 d.Press(Keys.A);
+                Assert.Equal(Inventory.INVENTORY_STATE.COMBINE, g.m_inventory.m_state);
+                d.Press(Keys.A);
+                Assert.Equal(Inventory.INVENTORY_STATE.OPEN, g.m_inventory.m_state);
+                Assert.True(Floor1.Carries(d, "Plank") && Floor1.Carries(d, "BucketHandle"));
+                d.Press(Keys.A);
+                d.Press(Keys.Right);
                 d.Press(Keys.A);
                 d.Press(Keys.B);
                 Assert.True(Floor1.Carries(d, "BucketWithHandle"));
-                Assert.False(Floor1.Carries(d, "Bucket"));
+                Assert.False(Floor1.Carries(d, "Bucket") || Floor1.Carries(d, "BucketHandle"));
+                Assert.True(Floor1.Carries(d, "Plank"));
 
                 g.m_area.SetCurrentView(g.m_area.GetView("View_2_Well"));
                 d.Frames(1);
@@ -301,7 +287,7 @@ namespace Game.Tests
                 Floor1.Yes(d);
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "Key01"));
-                Assert.Equal("1", Floor1.State(d, "Outside.View_2.Key"));
+                Assert.Equal("1", d.State("Outside.View_2.Key"));
 
                 g.HandleEvent("View_2_Well.onUseWell");
                 Floor1.Yes(d);
@@ -311,7 +297,7 @@ namespace Game.Tests
                 Floor1.Yes(d);
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "Coin"));
-                Assert.Equal("1", Floor1.State(d, "Outside.View_2.Coin1"));
+                Assert.Equal("1", d.State("Outside.View_2.Coin1"));
                 run.AssertClean();
             }
         }
@@ -333,11 +319,12 @@ namespace Game.Tests
                 g.m_inventory.AddItem("Key01");
                 Assert.True(g.m_area.HandleUseEvent("Key01"));
                 Assert.False(Floor1.Carries(d, "Key01"));
-                Assert.Equal("1", Floor1.State(d, "Outside.View_2_Door.DoorUnlocked"));
+                Assert.Equal("1", d.State("Outside.View_2_Door.DoorUnlocked"));
                 d.Press(Keys.A);
                 Floor1.Yes(d);
                 d.Frames(2);
                 Assert.Equal("Cabin.Floor1.Room1/View_1", Floor1.Where(d));
+                run.AssertClean();
             }
         }
 
@@ -354,8 +341,13 @@ namespace Game.Tests
                 d.Enter("Outside.Outside_2", "View_2_WallHole");
                 Game g = d.m_game;
                 Area a = g.m_area;
+                // Used where no view wants it, an item gets a short answer and stays.
                 g.m_inventory.AddItem("Plank");
-                Assert.False(g.m_area.HandleUseEvent("Plank"));
+                d.Press(Keys.I);
+                d.Press(Keys.A);
+                d.Press(Keys.A);
+                Floor1.Yes(d);
+                Assert.True(Floor1.Carries(d, "Plank"));
                 Assert.False(a.GetView("View_2_WallHole").m_triggers[1].m_enabled);
 
                 g.HandleEvent("Bucket");
@@ -375,6 +367,7 @@ namespace Game.Tests
                 Assert.True(g.m_area.HandleUseEvent("Bucket"));
                 Assert.True(Floor1.Carries(d, "Bucket"));
                 Assert.Equal(0, a.GetView("View_2_Well").m_current_scene);
+                run.AssertClean();
             }
         }
 
@@ -386,7 +379,7 @@ namespace Game.Tests
             {
                 d.Enter("Outside.Outside_2", "View_2");
                 Game g = d.m_game;
-                View yard = Floor1.View(d);
+                View yard = d.Current();
                 yard.SetCameraRotation(new Vector2(0, MathHelper.Pi));
                 Assert.True(d.Until(() => g.m_over_trigger == yard.m_triggers[4], 20));
                 d.Press(Keys.A);
@@ -399,6 +392,7 @@ namespace Game.Tests
                 Floor1.Yes(d);
                 Assert.True(Floor1.Carries(d, "Stick") && Floor1.Carries(d, "Coin"));
                 Assert.False(yard.m_triggers[4].m_enabled);
+                run.AssertClean();
             }
         }
     }

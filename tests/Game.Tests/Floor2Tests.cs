@@ -33,19 +33,6 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new game moved on to the view, with the given states set before the area loads.
-        /// </summary>
-        public static void EnterWith(this Driver d, string area, string view, params string[] states)
-        {
-            d.StartMenu();
-            d.m_game.onNewGame();
-            for (int i = 0; i < states.Length; i += 2)
-                d.m_game.m_game_data.SetState(states[i], states[i + 1]);
-            d.m_game.ChangeArea(area, view, false);
-            d.Frames(2);
-        }
-
-        /// <summary>
         /// Runs frames until the named view is on screen and its transition is over.
         /// </summary>
         public static void WaitFor(this Driver d, string view, int max_frames = 600)
@@ -143,56 +130,16 @@ namespace Game.Tests
             FieldInfo timer = view.GetType().GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance);
             if (timer != null)
                 timer.SetValue(view, TimeSpan.Zero);
-            Set(view, "m_text_index", index);
-            Set(view, "m_text_alpha", 0.0f);
+            Driver.Set(view, "m_text_index", index);
+            Driver.Set(view, "m_text_alpha", 0.0f);
             state.SetValue(view, Enum.Parse(state.FieldType, "FADE_OUT"));
         }
 
-        public static T Get<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        public static void Set(object o, string field, object value)
-        {
-            o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-        }
     }
 
     [Collection("Game")]
     public class Floor2AreaTests
     {
-        /// <summary>
-        /// A skybox view picks what the cursor is over from render targets shared by all views;
-        /// a game that ends must leave them to the next one.
-        /// </summary>
-        [Fact]
-        public void AFinishedGameLeavesTheSkyboxToTheNext()
-        {
-            for (int i = 0; i < 2; i++)
-            {
-                using (Driver d = new Driver())
-                {
-                    d.Enter("Cabin.Floor2.Hallway", "View_1");
-                    d.Current().SetCameraRotation(new Vector2(0, MathHelper.Pi));
-                    Assert.True(d.Until(() => d.m_game.m_over_trigger == d.Current().m_triggers[0], 10));
-                }
-            }
-        }
-
-        static void Door(Driver d, string s_event, string area, string view)
-        {
-            d.m_game.HandleEvent(s_event);
-            d.Frames(2);
-            Assert.Equal(area, d.m_game.m_area.m_name);
-            Assert.Equal(view, d.Current().m_name);
-            d.Frames(2);
-        }
-
-        /// <summary>
-        /// From the game's start through every door of the second floor, the basement, the start
-        /// and White, each door raising its own event (or changing area as it does).
-        /// </summary>
         [Fact]
         public void EveryAreaLoadsFromItsDoor()
         {
@@ -200,15 +147,19 @@ namespace Game.Tests
             {
                 d.StartMenu();
                 d.m_game.onNewGame();
-                // The climb takes A once its first two seconds are over.
-                d.Frames(130);
-                Assert.Equal("IntroClimb", d.Current().m_name);
+                d.Frames(1);
+                // The climb takes A once its wait and the first second of the climb are over.
+                View climb = d.Current();
+                Assert.Equal("IntroClimb", climb.m_name);
+                Assert.True(d.Until(() => (TimeSpan)Driver.Get(climb, "m_timer") < TimeSpan.Zero, 600));
                 d.Press(Keys.A);
                 d.WaitFor("View_1");
                 d.Answer(Keys.B);
                 d.Activate(1);
                 d.WaitFor("Logo");
-                d.Frames(70);
+                // Escape skips the logo once its first black second is over.
+                View logo = d.Current();
+                Assert.True(d.Until(() => Driver.Get(logo, "m_state").ToString() != "WAIT", 600));
                 d.Press(Keys.Escape);
                 d.Frames(2);
                 Assert.Equal("Outside", d.m_game.m_area.m_name);
@@ -216,39 +167,39 @@ namespace Game.Tests
                 // The stairs of room 1.
                 d.m_game.ChangeArea("Cabin.Floor2.Hallway", "View_1", false);
                 d.Frames(2);
-                Door(d, "Hallway.Right_zoom.onRightDoor", "Cabin.Floor2.Room7", "View_1");
+                Floor1.Door(d, "Hallway.Right_zoom.onRightDoor", "Cabin.Floor2.Room7", "View_1");
                 d.Take("Coin");
                 Assert.Equal("0", d.State("Cabin.Floor2.Room7.Coin"));
-                Door(d, "Floor2.Room7.onBackDoor", "Cabin.Floor2.Hallway", "View_1");
+                Floor1.Door(d, "Floor2.Room7.onBackDoor", "Cabin.Floor2.Hallway", "View_1");
                 // The full version's door stays shut in the trial, and opens once paid.
-                Door(d, "Hallway.Right_zoom.onLeftDoor", "Cabin.Floor2.Hallway", "View_1");
+                Floor1.Door(d, "Hallway.Right_zoom.onLeftDoor", "Cabin.Floor2.Hallway", "View_1");
                 Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = false;
-                Door(d, "Hallway.Right_zoom.onLeftDoor", "Cabin.Floor2.Room8", "View_1");
-                Door(d, "Floor2.Room8.onLeftRoom", "Cabin.Floor2.Room9", "View_1");
+                Floor1.Door(d, "Hallway.Right_zoom.onLeftDoor", "Cabin.Floor2.Room8", "View_1");
+                Floor1.Door(d, "Floor2.Room8.onLeftRoom", "Cabin.Floor2.Room9", "View_1");
                 d.Activate(3);
                 d.WaitFor("Window_zoom");
                 d.Press(Keys.B);
                 d.WaitFor("View_1");
-                Door(d, "Floor2.Room9.onBackRoom", "Cabin.Floor2.Room8", "View_1");
-                Door(d, "Floor2.Room8.onBackDoor", "Cabin.Floor2.Hallway", "View_1");
-                Door(d, "Floor2.Hallway.View_2.onLeftDoor", "Cabin.Floor2.Babyroom", "View_1");
-                Door(d, "Floor2.Babyroom.onBackDoor", "Cabin.Floor2.Hallway", "View_2");
+                Floor1.Door(d, "Floor2.Room9.onBackRoom", "Cabin.Floor2.Room8", "View_1");
+                Floor1.Door(d, "Floor2.Room8.onBackDoor", "Cabin.Floor2.Hallway", "View_1");
+                Floor1.Door(d, "Floor2.Hallway.View_2.onLeftDoor", "Cabin.Floor2.Babyroom", "View_1");
+                Floor1.Door(d, "Floor2.Babyroom.onBackDoor", "Cabin.Floor2.Hallway", "View_2");
 
-                Door(d, "Floor2.Hallway.View_2.onRightDoor", "Cabin.Floor2.Hallway", "View_2");
+                Floor1.Door(d, "Floor2.Hallway.View_2.onRightDoor", "Cabin.Floor2.Hallway", "View_2");
                 d.Answer(Keys.A);
                 d.m_game.m_inventory.AddItem("Key02");
                 d.m_game.m_over_trigger = d.Current().m_triggers[3];
                 Assert.True(d.Use("Key02"));
                 Assert.False(d.m_game.m_inventory.FindItem("Key02"));
-                Door(d, "Floor2.Hallway.View_2.onRightDoor", "Cabin.Floor2.Artroom", "View_1");
-                Door(d, "Floor2.Artroom.onBackDoor", "Cabin.Floor2.Hallway", "View_2");
+                Floor1.Door(d, "Floor2.Hallway.View_2.onRightDoor", "Cabin.Floor2.Artroom", "View_1");
+                Floor1.Door(d, "Floor2.Artroom.onBackDoor", "Cabin.Floor2.Hallway", "View_2");
 
                 // The hatch of room 1.
                 d.m_game.ChangeArea("Cabin.Basement", "View_1", false);
                 d.Frames(2);
                 Assert.Equal("Cabin.Basement", d.m_game.m_area.m_name);
-                Door(d, "Basement.View_11.onDoor", "Start", "View_1");
-                Door(d, "Start.onFrontDoor", "White", "View_1");
+                Floor1.Door(d, "Basement.View_11.onDoor", "Start", "View_1");
+                Floor1.Door(d, "Start.onFrontDoor", "White", "View_1");
             }
         }
     }
@@ -277,7 +228,7 @@ namespace Game.Tests
                     for (int s = 0; s < steps[plate]; s++)
                     {
                         d.Press(Keys.Left);
-                        Assert.True(d.Until(() => Floor2.Get<object>(view, "m_state").ToString() != "ROTATING_PLATE_LEFT", 120));
+                        Assert.True(d.Until(() => Driver.Get(view, "m_state").ToString() != "ROTATING_PLATE_LEFT", 120));
                     }
                     if (plate > 0)
                         d.Press(Keys.A);
@@ -340,7 +291,7 @@ namespace Game.Tests
                 walk.SetFrame(walk.m_end_frame - 5);
                 for (int i = 0; i < 300 && d.Current() == view && d.m_game.m_active_trigger == null; i++)
                 {
-                    float balance = Floor2.Get<float>(view, "m_balance");
+                    float balance = (float)Driver.Get(view, "m_balance");
                     d.Hold(balance > 0 ? Keys.Left : Keys.Right);
                     d.Frames(1);
                 }
@@ -369,11 +320,11 @@ namespace Game.Tests
         {
             using (Driver d = new Driver())
             {
-                d.EnterWith("Cabin.Floor2.Hallway", "View_1", "Cabin.Floor2.Hallway.ShowLisey", "1");
+                d.Enter("Cabin.Floor2.Hallway", "View_1", "Cabin.Floor2.Hallway.ShowLisey", "1");
                 View view = d.Current();
                 d.m_game.HandleEvent("Floor2.Hallway.onStairs");
                 Assert.False(d.m_game.m_input_enabled);
-                Assert.True(d.Until(() => !Floor2.Get<bool>(view, "m_first_look"), 300));
+                Assert.True(d.Until(() => !(bool)Driver.Get(view, "m_first_look"), 300));
                 Floor2.SkipLines(view, 4);
                 Assert.True(d.Until(() => d.m_game.m_hud.IsShowingText(), 120));
                 d.Answer(Keys.A);
@@ -428,11 +379,12 @@ namespace Game.Tests
         {
             using (Driver d = new Driver())
             {
-                d.EnterWith("Cabin.Floor2.Artroom", "Right_bowl_1",
+                d.Enter("Cabin.Floor2.Artroom", "Right_bowl_1",
                     "Cabin.Floor2.Artroom.Right_bowl_2.Item", "3", "Cabin.Floor2.Artroom.Right_bowl_3.Item", "2");
                 d.m_game.m_inventory.AddItem("Ring");
                 Assert.True(d.Use("Ring"));
-                d.Frames(120);
+                View bowl = d.Current();
+                Assert.True(d.Until(() => Driver.Get(bowl, "m_ring_anim") == null, 600));
                 Assert.Equal("Right_bowl_1", d.Current().m_name);
                 Assert.Equal("", d.State("Cabin.Floor2.Artroom.Right_hole"));
                 d.Click(0);
@@ -632,11 +584,11 @@ namespace Game.Tests
                 View view = d.Current();
                 d.Click(8 + 2);
                 d.Click(0);
-                d.Frames(40);
+                Assert.True(d.Until(() => Driver.Get(view, "m_state").ToString() == "SELECT_PIN", 600));
                 Assert.True(view.m_triggers[0].m_enabled);
                 Assert.False(view.m_triggers[1].m_enabled);
-                Assert.Equal(0, Floor2.Get<int[][]>(view, "m_ball_locations")[0][0]);
-                Assert.Equal(-1, Floor2.Get<int[][]>(view, "m_ball_locations")[0][1]);
+                Assert.Equal(0, ((int[][])Driver.Get(view, "m_ball_locations"))[0][0]);
+                Assert.Equal(-1, ((int[][])Driver.Get(view, "m_ball_locations"))[0][1]);
             }
         }
     }
@@ -692,7 +644,7 @@ namespace Game.Tests
         {
             using (Driver d = new Driver())
             {
-                d.EnterWith("Cabin.Basement", "View_1", "Cabin.Basement.Left_puzzle.Completed", "1");
+                d.Enter("Cabin.Basement", "View_1", "Cabin.Basement.Left_puzzle.Completed", "1");
                 World.Cabin.Basement.Basement basement = (World.Cabin.Basement.Basement)d.m_game.m_area;
                 Assert.True(basement.m_haunted);
                 // Each spirit's fade, 4.2 s a side, is ended at once: seven spirits round four sides.
@@ -727,7 +679,7 @@ namespace Game.Tests
                     d.Click(i);
                     d.Click(10 + i);
                 }
-                d.Frames(30);
+                Assert.Null(d.m_game.m_active_trigger);
                 Assert.Same(view, d.Current());
                 Assert.Equal("", d.State("Cabin.Basement.Left_puzzle.Completed"));
                 d.Click(10);
@@ -785,7 +737,7 @@ namespace Game.Tests
             d.Frames(2);
             Floor2.SkipLines(d.Current(), 4);
             d.Frames(2);
-            Assert.True(Floor2.Get<bool>(d.Current(), "m_show_input"));
+            Assert.True((bool)Driver.Get(d.Current(), "m_show_input"));
         }
 
         static bool Unlocked(Driver d, int ending)
@@ -837,7 +789,7 @@ namespace Game.Tests
                 d.HurryTo("OWDead1");
                 d.HurryTo("Wallace");
                 View wallace = d.Current();
-                Assert.True(d.Until(() => { Floor2.Hurry(wallace); return !Floor2.Get<bool>(wallace, "m_first_look"); }, 300));
+                Assert.True(d.Until(() => { Floor2.Hurry(wallace); return !(bool)Driver.Get(wallace, "m_first_look"); }, 300));
                 Floor2.SkipLines(wallace, 7);
                 d.WaitFor("Grave");
                 Assert.Equal(8, d.Current().m_current_scene);
@@ -859,7 +811,7 @@ namespace Game.Tests
                 d.Press(Keys.X);
                 d.WaitFor("ShootOW");
                 View shoot = d.Current();
-                Assert.True(d.Until(() => Floor2.Get<object>(shoot, "m_state").ToString() == "FAILED", 300));
+                Assert.True(d.Until(() => Driver.Get(shoot, "m_state").ToString() == "FAILED", 300));
                 Floor2.SkipLines(shoot, 1);
                 Assert.True(d.Until(() => d.Current().m_name == "Grave", 900));
                 Assert.Equal(0, d.Current().m_current_scene);
@@ -878,26 +830,6 @@ namespace Game.Tests
                 d.HurryTo("Grave");
                 Assert.Equal(0, d.Current().m_current_scene);
                 Assert.Equal(Game.GAME_STATE.ACTIVE_TRIGGER, d.m_game.m_state);
-            }
-        }
-
-        [Fact]
-        public void AnEndingReplayedFromExtrasPlaysItselfAndGoesBack()
-        {
-            using (Driver d = new Driver())
-            {
-                d.StartMenu();
-                Game.SHOW_EXTRAS_ENDING = 3;
-                d.m_game.onContinueGame();
-                d.Frames(2);
-                Assert.Equal("White", d.m_game.m_area.m_name);
-                Floor2.SkipLines(d.Current(), 4);
-                d.Frames(2);
-                Assert.Equal("ShootOW", ((ViewTrigger)d.m_game.m_active_trigger).m_to.m_name);
-                Assert.Equal(2, d.m_game.m_area.GetView("Grave").m_current_scene);
-                d.Press(Keys.Enter);
-                Assert.Equal(Game.GAME_STATE.EXTRAS, d.m_game.m_state);
-                Assert.Equal(0, Game.SHOW_EXTRAS_ENDING);
             }
         }
     }

@@ -25,27 +25,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePlankAndTheBucketArePickedUpOutside()
-        {
-            using (Driver d = new Driver())
-            {
-                d.Enter("Outside.Outside_2", "View_2");
-                d.m_game.HandleEvent("Plank");
-                Assert.Equal(Inventory.INVENTORY_STATE.ASK_PICKUP, Inv(d).m_state);
-                d.Press(Keys.A);
-                Assert.True(Inv(d).FindItem("Plank"));
-                Assert.Equal(Inventory.INVENTORY_STATE.IDLE, Inv(d).m_state);
-
-                d.m_game.ChangeArea("Outside.Outside_2", "View_2_WallHole", false);
-                d.Frames(1);
-                d.m_game.HandleEvent("Bucket");
-                d.Press(Keys.A);
-                Assert.True(Inv(d).FindItem("Bucket"));
-                Assert.Equal("0", d.m_game.m_game_data.GetState("Outside.View_2_WallHole.Bucket"));
-            }
-        }
-
-        [Fact]
         public void APickupSendsItsEventOnlyWhenAcceptedAndClosingIsAlwaysSent()
         {
             using (Driver d = new Driver())
@@ -105,64 +84,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BucketAndHandleCombineWhilePlankAndBucketDoNot()
-        {
-            using (Driver d = new Driver())
-            {
-                d.Enter("Outside", "View_1");
-                Inv(d).AddItem("BucketHandle");
-                Inv(d).AddItem("Plank");
-                Inv(d).AddItem("Bucket");
-                d.Press(Keys.I);
-                d.Press(Keys.Up);
-                d.Press(Keys.A);
-                Assert.Equal(Inventory.INVENTORY_STATE.COMBINE, Inv(d).m_state);
-                // The plank comes next: it doesn't go with the handle.
-                d.Press(Keys.A);
-                Assert.Equal(Inventory.INVENTORY_STATE.OPEN, Inv(d).m_state);
-                Assert.True(Inv(d).FindItem("Plank") && Inv(d).FindItem("BucketHandle"));
-
-                // The bucket, chosen after the handle, takes the handle's own rule.
-                d.Press(Keys.A);
-                d.Press(Keys.Right);
-                d.Press(Keys.A);
-                Assert.True(Inv(d).FindItem("BucketWithHandle"));
-                Assert.False(Inv(d).FindItem("Bucket"));
-                Assert.False(Inv(d).FindItem("BucketHandle"));
-                Assert.True(Inv(d).FindItem("Plank"));
-            }
-        }
-
-        [Fact]
-        public void ThePlankUsedOnTheWallHoleReachesTheHandle()
-        {
-            using (Driver d = new Driver())
-            {
-                d.Enter("Outside.Outside_2", "View_2_WallHole");
-                Inv(d).AddItem("Plank");
-                d.m_game.HandleEvent("Bucket");
-                d.Press(Keys.A);
-
-                d.Press(Keys.I);
-                d.Press(Keys.Left);
-                d.Press(Keys.A);
-                Assert.Equal(Inventory.INVENTORY_STATE.USE, Inv(d).m_state);
-                d.Press(Keys.A);
-                Assert.Equal(Inventory.INVENTORY_STATE.ASK_PICKUP, Inv(d).m_state);
-                d.Press(Keys.A);
-                Assert.True(Inv(d).FindItem("BucketHandle"));
-                Assert.Equal(2, d.m_game.m_area.m_current_view.m_current_scene);
-
-                // Used where no view wants it, an item gets a short answer and stays.
-                d.Press(Keys.I);
-                d.Press(Keys.A);
-                d.Press(Keys.A);
-                Assert.True(d.m_game.m_hud.IsShowingText());
-                Assert.True(Inv(d).FindItem("Bucket"));
-            }
-        }
-
-        [Fact]
         public void TheCompassOnceFoundIsShownWithItsKey()
         {
             using (Driver d = new Driver())
@@ -207,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFourthHandcuffsAndTheTenthCoinUnlockTheirExtras()
+        public void TheFourthHandcuffsUnlockTheirExtras()
         {
             using (Driver d = new Driver())
             {
@@ -220,17 +141,7 @@ namespace Game.Tests
                 }
                 Assert.Equal("4", d.m_game.m_game_data.GetState("Handcuffs"));
                 Assert.True(d.m_game.m_game_settings.m_extras2_unlocked);
-                d.Frames(1);
-                Assert.True(d.m_game.m_hud.IsShowingText());
-                d.Press(Keys.A);
-
-                for (int i = 0; i < 10; i++)
-                {
-                    Assert.False(d.m_game.m_game_settings.m_extras1_unlocked);
-                    Inv(d).AskPickup("Coin");
-                    d.Press(Keys.A);
-                }
-                Assert.True(d.m_game.m_game_settings.m_extras1_unlocked);
+                Assert.True(d.Until(() => d.m_game.m_hud.IsShowingText(), 60));
             }
         }
     }

@@ -179,6 +179,10 @@ namespace Game.Tests
                 d.Frames(1);
                 Assert.Equal("White", d.m_game.m_area.m_name);
                 Assert.False(d.m_game.m_game_menu_enabled);
+                Floor2.SkipLines(d.Current(), 4);
+                Assert.True(d.Until(() => d.m_game.m_active_trigger != null, 60));
+                Assert.Equal("ShootOW", ((ViewTrigger)d.m_game.m_active_trigger).m_to.m_name);
+                Assert.Equal(4, d.m_game.m_area.GetView("Grave").m_current_scene);
 
                 d.Press(Keys.Enter);
                 Assert.Equal(Game.GAME_STATE.EXTRAS, d.m_game.m_state);

@@ -13,11 +13,6 @@ namespace Game.Tests
     [Collection("Game")]
     public class StartTests
     {
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         static Color CentrePixel(Game game)
         {
             Color[] pixels = new Color[1];
@@ -120,10 +115,10 @@ namespace Game.Tests
 
                 d.Press(Keys.Right);
                 d.Press(Keys.A);
-                Assert.True(Field<bool>(d.m_game.m_extras, "m_selection"));
+                Assert.True((bool)Driver.Get(d.m_game.m_extras, "m_selection"));
                 d.Press(Keys.Right);
                 d.Press(Keys.A);
-                Assert.False(Field<bool>(d.m_game.m_extras, "m_selection"));
+                Assert.False((bool)Driver.Get(d.m_game.m_extras, "m_selection"));
 
                 d.Press(Keys.B);
                 Assert.Equal(Game.GAME_STATE.EXTRAS, d.m_game.m_state);
