@@ -68,12 +68,32 @@ namespace Game
             KeyboardState KS = Keyboard.GetState();
             Vector2 move = GamePad.GetState(Game.PLAYER_INDEX).ThumbSticks.Left;
             move.Y = -move.Y;
-            if (KS.IsKeyDown(Keys.Left)) move.X = -1.0f;
-            if (KS.IsKeyDown(Keys.Right)) move.X = 1.0f;
-            if (KS.IsKeyDown(Keys.Up)) move.Y = -1.0f;
-            if (KS.IsKeyDown(Keys.Down)) move.Y = 1.0f;
+            if (KS.IsKeyDown(Keys.Left))
+            {
+                move.X = -1.0f;
+            }
+            if (KS.IsKeyDown(Keys.Right))
+            {
+                move.X = 1.0f;
+            }
+            if (KS.IsKeyDown(Keys.Up))
+            {
+                move.Y = -1.0f;
+            }
+            if (KS.IsKeyDown(Keys.Down))
+            {
+                move.Y = 1.0f;
+            }
 
-            float speed = m_force_speed ? m_custom_speed : SPEED;
+            float speed;
+            if (m_force_speed)
+            {
+                speed = m_custom_speed;
+            }
+            else
+            {
+                speed = SPEED;
+            }
             m_pos += move * speed * (float)elapsed.TotalSeconds * 60.0f;
             m_pos.X = MathHelper.Clamp(m_pos.X, 0, Game.VIEW_RECT.Width - 1);
             m_pos.Y = MathHelper.Clamp(m_pos.Y, 0, Game.VIEW_RECT.Height - 1);
@@ -82,15 +102,29 @@ namespace Game
         public void Draw(SpriteBatch SB)
         {
             if (!m_visible)
+            {
                 return;
+            }
 
-            Texture2D texture = m_use_crosshair ? m_crosshair_texture : m_idle_texture;
+            Texture2D texture;
+            if (m_use_crosshair)
+            {
+                texture = m_crosshair_texture;
+            }
+            else
+            {
+                texture = m_idle_texture;
+            }
             if (m_state == CURSOR_STATE.OVER)
             {
                 if (m_over_type == Trigger.TRIGGER_TYPE.ZOOM || m_over_type == Trigger.TRIGGER_TYPE.ZOOM_SMALL)
+                {
                     texture = m_zoom_texture;
+                }
                 else
+                {
                     texture = m_use_texture;
+                }
             }
 
             SB.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);

@@ -20,7 +20,9 @@ namespace Game
             foreach (GameState state in m_states)
             {
                 if (state.m_id == id)
+                {
                     return state.m_state;
+                }
             }
             return "";
         }

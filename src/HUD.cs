@@ -90,7 +90,14 @@ namespace Game
             m_yes_event = yes_event;
             m_no_event = no_event;
             m_text_fade = fade;
-            m_text_alpha = fade ? 0.0f : 1.0f;
+            if (fade)
+            {
+                m_text_alpha = 0.0f;
+            }
+            else
+            {
+                m_text_alpha = 1.0f;
+            }
             m_text_closing = false;
         }
 
@@ -141,17 +148,23 @@ namespace Game
             }
 
             if (m_text_state == TEXT_STATE.NONE)
+            {
                 return;
+            }
 
             if (m_text_closing)
             {
                 m_text_alpha -= dt * 4.0f;
                 if (m_text_alpha <= 0.0f)
+                {
                     CloseText();
+                }
                 return;
             }
             if (m_text_alpha < 1.0f)
+            {
                 m_text_alpha = Math.Min(1.0f, m_text_alpha + dt * 4.0f);
+            }
 
             GamePadState GS = GamePad.GetState(Game.PLAYER_INDEX);
             KeyboardState KS = Keyboard.GetState();
@@ -164,7 +177,9 @@ namespace Game
                 }
             }
             else
+            {
                 m_game.m_a_pressed = false;
+            }
 
             if (GS.Buttons.B == ButtonState.Pressed || KS.IsKeyDown(Keys.B))
             {
@@ -175,7 +190,9 @@ namespace Game
                 }
             }
             else
+            {
                 m_game.m_b_pressed = false;
+            }
         }
 
         /// <summary>
@@ -185,12 +202,25 @@ namespace Game
         protected void Answer(string s_event)
         {
             if (m_answer != null || m_text_closing)
+            {
                 return;
-            m_answer = s_event == null ? "" : s_event;
-            if (m_text_fade)
-                m_text_closing = true;
+            }
+            if (s_event == null)
+            {
+                m_answer = "";
+            }
             else
+            {
+                m_answer = s_event;
+            }
+            if (m_text_fade)
+            {
+                m_text_closing = true;
+            }
+            else
+            {
                 CloseText();
+            }
         }
 
         protected void CloseText()
@@ -200,7 +230,9 @@ namespace Game
             m_text_closing = false;
             m_text_state = TEXT_STATE.NONE;
             if (!string.IsNullOrEmpty(s_event))
+            {
                 m_game.HandleEvent(s_event);
+            }
         }
 
         public void Draw(SpriteBatch SB)
@@ -210,7 +242,15 @@ namespace Game
 
             if (m_state == HUD_STATE.BACK || m_state == HUD_STATE.CANCEL)
             {
-                string s = m_state == HUD_STATE.BACK ? "BACK" : "CANCEL";
+                string s;
+                if (m_state == HUD_STATE.BACK)
+                {
+                    s = "BACK";
+                }
+                else
+                {
+                    s = "CANCEL";
+                }
                 Vector2 dim = m_font.MeasureString(s);
                 Vector2 pos = new Vector2(Game.TS_AREA.Right - dim.X, Game.TS_AREA.Bottom - dim.Y);
                 SB.DrawString(m_font, s, pos + new Vector2(1, 2), Color.Black * m_alpha);

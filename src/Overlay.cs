@@ -24,13 +24,19 @@ namespace Game
         {
             int brightness = m_game.m_game_settings.m_brightness;
             if (brightness == 5)
+            {
                 return;
+            }
 
             SB.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             if (brightness < 5)
+            {
                 SB.Draw(m_black, Game.VIEW_RECT, Color.White * ((5 - brightness) * 0.1f));
+            }
             else
+            {
                 SB.Draw(m_white, Game.VIEW_RECT, Color.White * ((brightness - 5) * 0.05f));
+            }
             SB.End();
         }
     }

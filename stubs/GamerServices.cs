@@ -43,7 +43,9 @@ namespace Microsoft.Xna.Framework.GamerServices
             Console.WriteLine(title + ": " + text + " [" + string.Join(" | ", buttons) + "]");
             MessageBoxResult result = new MessageBoxResult(state, focusButton);
             if (callback != null)
+            {
                 callback(result);
+            }
             return result;
         }
 

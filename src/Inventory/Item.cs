@@ -74,7 +74,9 @@ namespace Game.Inventory
         public virtual void DrawExamineImage(SpriteBatch SB, Color color)
         {
             if (m_examine_image == null)
+            {
                 return;
+            }
 
             Vector2 pos = new Vector2((Game.VIEW_RECT.Width - m_examine_image.Width) / 2, (Game.VIEW_RECT.Height - m_examine_image.Height) / 2);
             SB.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);

@@ -15,7 +15,7 @@ namespace PELSARACore
         /// </summary>
         public PELSARAMeshData[] m_mesh_data = null;
 
-        private static BasicEffect s_effect = null;
+        private static BasicEffect m_effect = null;
 
         public PELSARAModel(Model model)
         {
@@ -23,8 +23,23 @@ namespace PELSARACore
             m_mesh_data = new PELSARAMeshData[model.Meshes.Count];
             for (int i = 0; i < model.Meshes.Count; i++)
             {
-                BasicEffect effect = model.Meshes[i].Effects.Count > 0 ? model.Meshes[i].Effects[0] as BasicEffect : null;
-                m_mesh_data[i].m_texture = effect != null ? effect.Texture : null;
+                BasicEffect effect;
+                if (model.Meshes[i].Effects.Count > 0)
+                {
+                    effect = model.Meshes[i].Effects[0] as BasicEffect;
+                }
+                else
+                {
+                    effect = null;
+                }
+                if (effect != null)
+                {
+                    m_mesh_data[i].m_texture = effect.Texture;
+                }
+                else
+                {
+                    m_mesh_data[i].m_texture = null;
+                }
             }
         }
 
@@ -35,20 +50,20 @@ namespace PELSARACore
         /// </summary>
         public virtual void Draw(GraphicsDevice device, PELSARACamera camera)
         {
-            if (s_effect == null || s_effect.IsDisposed || s_effect.GraphicsDevice != device)
+            if (m_effect == null || m_effect.IsDisposed || m_effect.GraphicsDevice != device)
             {
-                s_effect = new BasicEffect(device);
+                m_effect = new BasicEffect(device);
             }
 
-            s_effect.World = Matrix.Identity;
-            s_effect.View = camera.m_view_matrix;
-            s_effect.Projection = camera.m_proj_matrix;
-            s_effect.TextureEnabled = true;
-            s_effect.LightingEnabled = false;
-            s_effect.VertexColorEnabled = false;
-            s_effect.FogEnabled = false;
-            s_effect.DiffuseColor = Vector3.One;
-            s_effect.Alpha = 1.0f;
+            m_effect.World = Matrix.Identity;
+            m_effect.View = camera.m_view_matrix;
+            m_effect.Projection = camera.m_proj_matrix;
+            m_effect.TextureEnabled = true;
+            m_effect.LightingEnabled = false;
+            m_effect.VertexColorEnabled = false;
+            m_effect.FogEnabled = false;
+            m_effect.DiffuseColor = Vector3.One;
+            m_effect.Alpha = 1.0f;
 
             device.BlendState = BlendState.Opaque;
             device.DepthStencilState = DepthStencilState.None;
@@ -62,19 +77,19 @@ namespace PELSARACore
                     continue;
                 }
 
-                s_effect.Texture = m_mesh_data[i].m_texture;
+                m_effect.Texture = m_mesh_data[i].m_texture;
 
                 foreach (ModelMeshPart part in m_model.Meshes[i].MeshParts)
                 {
                     device.SetVertexBuffer(part.VertexBuffer);
                     device.Indices = part.IndexBuffer;
-                    s_effect.CurrentTechnique.Passes[0].Apply();
+                    m_effect.CurrentTechnique.Passes[0].Apply();
                     device.DrawIndexedPrimitives(PrimitiveType.TriangleList, part.VertexOffset,
                                                  part.StartIndex, part.PrimitiveCount);
                 }
             }
 
-            s_effect.Texture = null;
+            m_effect.Texture = null;
         }
     }
 }

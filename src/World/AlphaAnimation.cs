@@ -80,7 +80,14 @@ namespace Game
         private float GetAlpha()
         {
             float t = (float)(m_position / m_length);
-            return m_reverse ? t : 1.0f - t;
+            if (m_reverse)
+            {
+                return t;
+            }
+            else
+            {
+                return 1.0f - t;
+            }
         }
 
         public override void Draw(SpriteBatch SB, Rectangle dest, Rectangle src, Color color)

@@ -98,7 +98,14 @@ namespace Game
         public override void Play(LOOP_TYPE loop)
         {
             base.Play(loop);
-            m_direction = m_reverse ? -1 : 1;
+            if (m_reverse)
+            {
+                m_direction = -1;
+            }
+            else
+            {
+                m_direction = 1;
+            }
             m_current_frame = m_start_frame;
             m_blend = 0.0;
             m_next_frame = NextFrame(m_current_frame);

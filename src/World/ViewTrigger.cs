@@ -62,7 +62,7 @@ namespace Game
         /// </summary>
         private RenderTarget2D m_snapshot = null;
 
-        private static SpriteBatch s_SB = null;
+        private static SpriteBatch m_SB = null;
 
         public ViewTrigger(Game game, View from, View to, VIEWTRIGGER_ANIM_TYPE anim)
             : base(game)
@@ -167,12 +167,9 @@ namespace Game
         }
 
         /// <summary>
-        /// Turns the target's camera if asked, makes it current (which resets it) and raises the
-        /// event.
-        /// </summary>
-        /// <summary>
-        /// The event goes out before the target view is entered, so a reset it asks for runs
-        /// before the view's own Reset.
+        /// Raises the event, then turns the target's camera if asked and makes it current (which
+        /// resets it). The event goes out first, so a reset it asks for runs before the view's
+        /// own Reset.
         /// </summary>
         private void SwitchView()
         {
@@ -228,9 +225,9 @@ namespace Game
             }
 
             GraphicsDevice device = m_game.GraphicsDevice;
-            if (s_SB == null || s_SB.IsDisposed || s_SB.GraphicsDevice != device)
+            if (m_SB == null || m_SB.IsDisposed || m_SB.GraphicsDevice != device)
             {
-                s_SB = new SpriteBatch(device);
+                m_SB = new SpriteBatch(device);
             }
 
             m_snapshot = new RenderTarget2D(device, source.Width, source.Height, false,
@@ -239,9 +236,9 @@ namespace Game
 
             RenderTargetBinding[] bound = device.GetRenderTargets();
             device.SetRenderTarget(m_snapshot);
-            s_SB.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
-            s_SB.Draw(source, Vector2.Zero, Color.White);
-            s_SB.End();
+            m_SB.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+            m_SB.Draw(source, Vector2.Zero, Color.White);
+            m_SB.End();
             device.SetRenderTargets(bound);
         }
 
