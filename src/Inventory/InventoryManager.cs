@@ -97,13 +97,21 @@ namespace Game.Inventory
         public void Clear()
         {
             foreach (Item item in m_items)
+            {
                 item.Clear();
+            }
             foreach (Item item in m_pages)
+            {
                 item.Clear();
+            }
             foreach (Item item in m_model_items.Values)
+            {
                 item.Clear();
+            }
             if (m_ask_item != null)
+            {
                 m_ask_item.Clear();
+            }
             m_items.Clear();
             m_pages.Clear();
             m_model_items.Clear();
@@ -185,7 +193,9 @@ namespace Game.Inventory
             foreach (Item item in m_items)
             {
                 if (item.m_id == item_id)
+                {
                     return item;
+                }
             }
             return null;
         }
@@ -198,16 +208,22 @@ namespace Game.Inventory
         {
             Item item = GetListItem(item_id);
             if (item != null)
+            {
                 return item;
+            }
 
             if (IsDiaryPage(item_id))
             {
                 item = GetPage(item_id);
                 if (item != null)
+                {
                     return item;
+                }
                 item = CreateItem(item_id);
                 if (item != null)
+                {
                     m_pages.Add(item);
+                }
             }
             return item;
         }
@@ -217,7 +233,9 @@ namespace Game.Inventory
             foreach (Item page in m_pages)
             {
                 if (page.m_id == item_id)
+                {
                     return page;
+                }
             }
             return null;
         }
@@ -225,7 +243,9 @@ namespace Game.Inventory
         public bool FindItem(string item_id)
         {
             if (IsDiaryPage(item_id))
+            {
                 return m_game.m_game_data.GetState(item_id) == "1";
+            }
             return GetListItem(item_id) != null;
         }
 
@@ -233,20 +253,26 @@ namespace Game.Inventory
         {
             Item item = GetListItem(item_id);
             if (item == null)
+            {
                 return;
+            }
 
             int index = m_items.IndexOf(item);
             m_items.Remove(item);
             item.Clear();
             if (m_current > index || m_current >= m_items.Count)
+            {
                 m_current = Math.Max(0, m_current - 1);
+            }
         }
 
         public List<string> GetItemIds()
         {
             List<string> ids = new List<string>();
             foreach (Item item in m_items)
+            {
                 ids.Add(item.m_id);
+            }
             return ids;
         }
 
@@ -257,19 +283,27 @@ namespace Game.Inventory
         public void AddItem(string item_id)
         {
             if (GetListItem(item_id) != null)
+            {
                 return;
+            }
 
             Item item = CreateItem(item_id);
             if (item == null)
+            {
                 return;
+            }
 
             item.Reset();
             if (IsDiaryPage(item_id))
             {
                 if (GetPage(item_id) == null)
+                {
                     m_pages.Add(item);
+                }
                 if (GetListItem(Items.Diary.ID) == null)
+                {
                     m_items.Add(CreateItem(Items.Diary.ID));
+                }
                 return;
             }
 
@@ -280,7 +314,14 @@ namespace Game.Inventory
         protected int GetCount(string key)
         {
             string s = m_game.m_game_data.GetState(key);
-            return s == "" ? 0 : Int32.Parse(s);
+            if (s == "")
+            {
+                return 0;
+            }
+            else
+            {
+                return Int32.Parse(s);
+            }
         }
 
         /// <summary>
@@ -289,9 +330,13 @@ namespace Game.Inventory
         protected void SetCountName(Item item)
         {
             if (item.m_id == Items.Handcuffs.ID && GetCount(Items.Handcuffs.ID) > 0)
+            {
                 item.m_name = "Handcuffs (" + GetCount(Items.Handcuffs.ID) + "/" + HANDCUFFS + ")";
+            }
             else if (item.m_id == Items.Coin.ID && GetCount(Items.Coin.ID) > 0)
+            {
                 item.m_name = "Coins (" + GetCount(Items.Coin.ID) + "/" + COINS + ")";
+            }
         }
 
         /// <summary>
@@ -305,9 +350,13 @@ namespace Game.Inventory
             {
                 m_game.m_game_data.SetState(id, "1");
                 if (GetPage(id) == null)
+                {
                     m_pages.Add(item);
+                }
                 else
+                {
                     item.Clear();
+                }
 
                 Item diary = GetListItem(Items.Diary.ID);
                 if (diary == null)
@@ -349,7 +398,9 @@ namespace Game.Inventory
                 carried = item;
             }
             else
+            {
                 item.Clear();
+            }
 
             SetCountName(carried);
             m_current = m_items.IndexOf(carried);
@@ -365,11 +416,15 @@ namespace Game.Inventory
         public void AskPickup(string item_id)
         {
             if (m_state == INVENTORY_STATE.ASK_PICKUP)
+            {
                 return;
+            }
 
             Item item = CreateItem(item_id);
             if (item == null)
+            {
                 return;
+            }
 
             SaveFlags();
             m_ask_item = item;
@@ -390,14 +445,18 @@ namespace Game.Inventory
             Leave();
 
             if (m_game.m_tutorial_state == Game.TUTORIAL_STATE.WAIT_FOR_PICKUP)
+            {
                 m_game.m_tutorial_state = Game.TUTORIAL_STATE.INVENTORY;
+            }
 
             m_game.HandleEvent("Pickup" + id);
             ShowPendingText();
 
             // The pickup may have asked for another; the inventory closes after the last.
             if (m_state == INVENTORY_STATE.IDLE)
+            {
                 onClosed();
+            }
         }
 
         protected void DeclinePickup()
@@ -418,10 +477,14 @@ namespace Game.Inventory
             Leave();
 
             if (!m_game.m_area.HandleUseEvent(item.m_id))
+            {
                 m_game.m_hud.ShowText("That doesn't work.", false);
+            }
 
             if (m_state == INVENTORY_STATE.IDLE)
+            {
                 onClosed();
+            }
         }
 
         /// <summary>
@@ -436,15 +499,27 @@ namespace Game.Inventory
 
             int i = first.m_combine_id.IndexOf(second.m_id);
             if (i >= 0)
+            {
                 result = first.m_combine_result_id[i];
+            }
             else
             {
                 i = second.m_combine_id.IndexOf(first.m_id);
                 if (i >= 0)
+                {
                     result = second.m_combine_result_id[i];
+                }
             }
 
-            Item item = result == null ? null : CreateItem(result);
+            Item item;
+            if (result == null)
+            {
+                item = null;
+            }
+            else
+            {
+                item = CreateItem(result);
+            }
             if (item == null)
             {
                 m_current = m_combine_first;
@@ -478,7 +553,9 @@ namespace Game.Inventory
         protected void SaveFlags()
         {
             if (m_flags_saved)
+            {
                 return;
+            }
             m_flags_saved = true;
             m_saved_input_enabled = m_game.m_input_enabled;
             m_saved_update_cursor = m_game.m_update_cursor;
@@ -491,7 +568,9 @@ namespace Game.Inventory
         protected void RestoreFlags()
         {
             if (!m_flags_saved)
+            {
                 return;
+            }
             m_flags_saved = false;
             m_game.m_input_enabled = m_saved_input_enabled;
             m_game.m_update_cursor = m_saved_update_cursor;
@@ -516,7 +595,9 @@ namespace Game.Inventory
             m_message = "";
             m_selection = INVENTORY_SELECTION.USE;
             if (m_current >= m_items.Count)
+            {
                 m_current = Math.Max(0, m_items.Count - 1);
+            }
         }
 
         /// <summary>
@@ -535,7 +616,9 @@ namespace Game.Inventory
         {
             // The tutorial's inventory step ends once the player has opened and closed it.
             if (m_opened && m_game.m_tutorial_state == Game.TUTORIAL_STATE.INVENTORY)
+            {
                 m_game.m_tutorial_state = Game.TUTORIAL_STATE.NONE;
+            }
             m_opened = false;
 
             m_game.HandleEvent("Game.onCloseInventory");
@@ -576,13 +659,17 @@ namespace Game.Inventory
         public void Update(TimeSpan elapsed)
         {
             if (m_paused)
+            {
                 return;
+            }
 
             KeyboardState KS = Keyboard.GetState();
             GamePadState GS = GamePad.GetState(Game.PLAYER_INDEX);
 
             if (m_state != INVENTORY_STATE.IDLE && m_alpha < 1.0f)
+            {
                 m_alpha = Math.Min(1.0f, m_alpha + (float)elapsed.TotalSeconds * 4.0f);
+            }
 
             bool a_down = GS.Buttons.A == ButtonState.Pressed || KS.IsKeyDown(Keys.Enter) || KS.IsKeyDown(Keys.A);
             bool b_down = GS.Buttons.B == ButtonState.Pressed || KS.IsKeyDown(Keys.B);
@@ -596,7 +683,9 @@ namespace Game.Inventory
                         // The Y latch is shared with views that read other buttons through it, so
                         // it is left alone while the inventory is switched off.
                         if (m_game.m_inventory_enabled && m_game.Pressed(y_down, ref m_game.m_y_pressed) && CanOpen())
+                        {
                             Open();
+                        }
                         break;
                     }
                 case INVENTORY_STATE.ASK_PICKUP:
@@ -604,9 +693,13 @@ namespace Game.Inventory
                         m_ask_item.Update(elapsed);
                         TurnModel(elapsed, KS, GS);
                         if (m_game.Pressed(a_down, ref m_game.m_a_pressed))
+                        {
                             AcceptPickup();
+                        }
                         else if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
+                        {
                             DeclinePickup();
+                        }
                         break;
                     }
                 case INVENTORY_STATE.OPEN:
@@ -620,17 +713,25 @@ namespace Game.Inventory
                         m_examine_item.Update(elapsed);
                         TurnModel(elapsed, KS, GS);
                         if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
+                        {
                             m_state = INVENTORY_STATE.OPEN;
+                        }
                         else if (m_game.Pressed(y_down, ref m_game.m_y_pressed))
+                        {
                             Close();
+                        }
                         break;
                     }
                 case INVENTORY_STATE.USE:
                     {
                         if (m_game.Pressed(a_down, ref m_game.m_a_pressed))
+                        {
                             UseItem();
+                        }
                         else if (m_game.Pressed(b_down, ref m_game.m_b_pressed))
+                        {
                             Close();
+                        }
                         else if (m_game.Pressed(y_down, ref m_game.m_y_pressed))
                         {
                             m_use_item = null;
@@ -653,32 +754,70 @@ namespace Game.Inventory
 
         protected void UpdateOpen(KeyboardState KS, GamePadState GS, bool a_down, bool b_down, bool y_down)
         {
-            if (m_game.Pressed(b_down, ref m_game.m_b_pressed) | m_game.Pressed(y_down, ref m_game.m_y_pressed))
+            bool b_pressed = m_game.Pressed(b_down, ref m_game.m_b_pressed);
+            bool y_pressed = m_game.Pressed(y_down, ref m_game.m_y_pressed);
+            if (b_pressed || y_pressed)
             {
                 Close();
                 return;
             }
 
             if (m_items.Count == 0)
+            {
                 return;
+            }
 
             if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
-                m_current = m_current == 0 ? m_items.Count - 1 : m_current - 1;
+                if (m_current == 0)
+                {
+                    m_current = m_items.Count - 1;
+                }
+                else
+                {
+                    m_current = m_current - 1;
+                }
                 m_message = "";
             }
             if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
-                m_current = m_current == m_items.Count - 1 ? 0 : m_current + 1;
+                if (m_current == m_items.Count - 1)
+                {
+                    m_current = 0;
+                }
+                else
+                {
+                    m_current = m_current + 1;
+                }
                 m_message = "";
             }
             if (m_game.Pressed(GS.DPad.Down == ButtonState.Pressed || GS.ThumbSticks.Left.Y < -0.2f || KS.IsKeyDown(Keys.Down), ref m_game.m_down_pressed))
-                m_selection = m_selection == INVENTORY_SELECTION.COMBINE ? INVENTORY_SELECTION.USE : m_selection + 1;
+            {
+                if (m_selection == INVENTORY_SELECTION.COMBINE)
+                {
+                    m_selection = INVENTORY_SELECTION.USE;
+                }
+                else
+                {
+                    m_selection = m_selection + 1;
+                }
+            }
             if (m_game.Pressed(GS.DPad.Up == ButtonState.Pressed || GS.ThumbSticks.Left.Y > 0.2f || KS.IsKeyDown(Keys.Up), ref m_game.m_up_pressed))
-                m_selection = m_selection == INVENTORY_SELECTION.USE ? INVENTORY_SELECTION.COMBINE : m_selection - 1;
+            {
+                if (m_selection == INVENTORY_SELECTION.USE)
+                {
+                    m_selection = INVENTORY_SELECTION.COMBINE;
+                }
+                else
+                {
+                    m_selection = m_selection - 1;
+                }
+            }
 
             if (!m_game.Pressed(a_down, ref m_game.m_a_pressed))
+            {
                 return;
+            }
 
             m_message = "";
             switch (m_selection)
@@ -709,7 +848,14 @@ namespace Game.Inventory
                             break;
                         }
                         m_combine_first = m_current;
-                        m_current = m_current == m_items.Count - 1 ? 0 : m_current + 1;
+                        if (m_current == m_items.Count - 1)
+                        {
+                            m_current = 0;
+                        }
+                        else
+                        {
+                            m_current = m_current + 1;
+                        }
                         m_state = INVENTORY_STATE.COMBINE;
                         break;
                     }
@@ -734,19 +880,41 @@ namespace Game.Inventory
             // The first item is skipped while choosing the second.
             if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
-                do
-                    m_current = m_current == 0 ? m_items.Count - 1 : m_current - 1;
-                while (m_current == m_combine_first);
+                bool first_step = true;
+                while (first_step || m_current == m_combine_first)
+                {
+                    first_step = false;
+                    if (m_current == 0)
+                    {
+                        m_current = m_items.Count - 1;
+                    }
+                    else
+                    {
+                        m_current = m_current - 1;
+                    }
+                }
             }
             if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
-                do
-                    m_current = m_current == m_items.Count - 1 ? 0 : m_current + 1;
-                while (m_current == m_combine_first);
+                bool first_step = true;
+                while (first_step || m_current == m_combine_first)
+                {
+                    first_step = false;
+                    if (m_current == m_items.Count - 1)
+                    {
+                        m_current = 0;
+                    }
+                    else
+                    {
+                        m_current = m_current + 1;
+                    }
+                }
             }
 
             if (m_game.Pressed(a_down, ref m_game.m_a_pressed))
+            {
                 CombineItems();
+            }
         }
 
         /// <summary>
@@ -756,13 +924,27 @@ namespace Game.Inventory
         {
             float dt = (float)elapsed.TotalSeconds;
             Vector2 stick = GS.ThumbSticks.Left;
-            if (KS.IsKeyDown(Keys.Left)) stick.X = -1.0f;
-            if (KS.IsKeyDown(Keys.Right)) stick.X = 1.0f;
-            if (KS.IsKeyDown(Keys.Up)) stick.Y = 1.0f;
-            if (KS.IsKeyDown(Keys.Down)) stick.Y = -1.0f;
+            if (KS.IsKeyDown(Keys.Left))
+            {
+                stick.X = -1.0f;
+            }
+            if (KS.IsKeyDown(Keys.Right))
+            {
+                stick.X = 1.0f;
+            }
+            if (KS.IsKeyDown(Keys.Up))
+            {
+                stick.Y = 1.0f;
+            }
+            if (KS.IsKeyDown(Keys.Down))
+            {
+                stick.Y = -1.0f;
+            }
 
             if (stick == Vector2.Zero)
+            {
                 m_rot_y += dt * 0.5f;
+            }
             else
             {
                 m_rot_y += stick.X * dt * 2.0f;
@@ -777,9 +959,13 @@ namespace Game.Inventory
         protected Model GetExamineModel(Item item)
         {
             if (item.m_examine_model != null)
+            {
                 return item.m_examine_model;
+            }
             if (string.IsNullOrEmpty(item.m_examine_model_from_item))
+            {
                 return null;
+            }
 
             Item source = GetListItem(item.m_examine_model_from_item);
             if (source == null && !m_model_items.TryGetValue(item.m_examine_model_from_item, out source))
@@ -787,7 +973,14 @@ namespace Game.Inventory
                 source = CreateItem(item.m_examine_model_from_item);
                 m_model_items[item.m_examine_model_from_item] = source;
             }
-            return source == null ? null : source.m_examine_model;
+            if (source == null)
+            {
+                return null;
+            }
+            else
+            {
+                return source.m_examine_model;
+            }
         }
 
         /// <summary>
@@ -798,7 +991,9 @@ namespace Game.Inventory
         {
             GraphicsDevice GD = m_game.GraphicsDevice;
             if (m_examine_RT == null)
+            {
                 m_examine_RT = new RenderTarget2D(GD, Game.VIEW_RECT.Width, Game.VIEW_RECT.Height, false, SurfaceFormat.Color, DepthFormat.Depth24);
+            }
 
             GD.SetRenderTarget(m_examine_RT);
             GD.Clear(Color.Transparent);
@@ -815,11 +1010,20 @@ namespace Game.Inventory
             foreach (ModelMesh mesh in model.Meshes)
             {
                 BoundingSphere s = mesh.BoundingSphere.Transform(bones[mesh.ParentBone.Index]);
-                sphere = first ? s : BoundingSphere.CreateMerged(sphere, s);
+                if (first)
+                {
+                    sphere = s;
+                }
+                else
+                {
+                    sphere = BoundingSphere.CreateMerged(sphere, s);
+                }
                 first = false;
             }
             if (sphere.Radius <= 0.0f)
+            {
                 sphere.Radius = 1.0f;
+            }
 
             // At 4.5 radii with a 45 degree view the model spans a little over half the height.
             float distance = sphere.Radius * 4.5f;
@@ -862,7 +1066,9 @@ namespace Game.Inventory
         protected void DrawFit(SpriteBatch SB, Texture2D texture, Rectangle box, Color color)
         {
             if (texture == null)
+            {
                 return;
+            }
             float scale = Math.Min((float)box.Width / texture.Width, (float)box.Height / texture.Height);
             int w = (int)(texture.Width * scale);
             int h = (int)(texture.Height * scale);
@@ -885,20 +1091,44 @@ namespace Game.Inventory
         protected void DrawButtons(SpriteBatch SB, string a_label, string b_label, Color color, bool right)
         {
             SpriteFont font = m_game.m_hud.m_font;
-            Vector2 dim0 = a_label == null ? Vector2.Zero : font.MeasureString(a_label);
-            Vector2 dim1 = b_label == null ? Vector2.Zero : font.MeasureString(b_label);
+            Vector2 dim0;
+            if (a_label == null)
+            {
+                dim0 = Vector2.Zero;
+            }
+            else
+            {
+                dim0 = font.MeasureString(a_label);
+            }
+            Vector2 dim1;
+            if (b_label == null)
+            {
+                dim1 = Vector2.Zero;
+            }
+            else
+            {
+                dim1 = font.MeasureString(b_label);
+            }
             float max = 0.0f;
             if (a_label != null)
+            {
                 max += m_a_button.Width + 10 + dim0.X;
+            }
             if (a_label != null && b_label != null)
+            {
                 max += 40;
+            }
             if (b_label != null)
+            {
                 max += m_b_button.Width + 10 + dim1.X;
+            }
 
             float height = Math.Max(m_a_button.Height, Math.Max(dim0.Y, dim1.Y));
             Vector2 pos = new Vector2((int)((Game.VIEW_RECT.Width - max) / 2), Game.TS_AREA.Bottom - height);
             if (right)
+            {
                 pos.X = Game.TS_AREA.Right - max;
+            }
 
             if (a_label != null)
             {
@@ -956,14 +1186,18 @@ namespace Game.Inventory
 
             Model model = GetExamineModel(item);
             if (model != null)
+            {
                 DrawModel(SB, item, model, color);
+            }
             item.DrawExamineImage(SB, color);
 
             SB.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             float y = Game.TS_AREA.Top;
             y += DrawCentred(SB, m_game.m_hud.m_font2, item.m_name, y, color);
             if (item.m_desc != item.m_name)
+            {
                 DrawCentred(SB, m_game.m_hud.m_font, item.m_desc, y, color);
+            }
 
             if (model != null)
             {
@@ -1005,7 +1239,9 @@ namespace Game.Inventory
             float y = 310;
             y += DrawCentred(SB, font2, item.m_name, y, color);
             if (item.m_desc != item.m_name)
+            {
                 DrawCentred(SB, font, item.m_desc, y, color);
+            }
 
             // At most nine slots show; the row scrolls to keep the chosen item in view.
             const int SLOT = 80;
@@ -1021,16 +1257,22 @@ namespace Game.Inventory
                 SB.Draw(m_fade, slot, Color.White * (0.5f * m_alpha));
                 Color c = color * 0.4f;
                 if (i == m_combine_first)
+                {
                     c = selected;
+                }
                 else if (i == m_current)
+                {
                     c = color;
+                }
                 DrawFit(SB, m_items[i].m_icon_medium, slot, c);
                 x += SLOT + GAP;
             }
 
             y = ROW_Y + SLOT + 10;
             if (m_message != "")
+            {
                 DrawCentred(SB, font, m_message, y, Color.Yellow * m_alpha);
+            }
             y += font.LineSpacing + 6;
 
             if (m_state == INVENTORY_STATE.COMBINE)
@@ -1042,7 +1284,18 @@ namespace Game.Inventory
             {
                 string[] actions = { "USE", "EXAMINE", "COMBINE" };
                 for (int i = 0; i < actions.Length; i++)
-                    y += DrawCentred(SB, font2, actions[i], y, (int)m_selection == i ? selected : color);
+                {
+                    Color action_color;
+                    if ((int)m_selection == i)
+                    {
+                        action_color = selected;
+                    }
+                    else
+                    {
+                        action_color = color;
+                    }
+                    y += DrawCentred(SB, font2, actions[i], y, action_color);
+                }
                 DrawButtons(SB, "SELECT", "CLOSE", color);
             }
 
