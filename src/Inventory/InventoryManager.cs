@@ -880,34 +880,18 @@ namespace Game.Inventory
             // The first item is skipped while choosing the second.
             if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
-                bool first_step = true;
-                while (first_step || m_current == m_combine_first)
+                m_current = (m_current + m_items.Count - 1) % m_items.Count;
+                while (m_current == m_combine_first)
                 {
-                    first_step = false;
-                    if (m_current == 0)
-                    {
-                        m_current = m_items.Count - 1;
-                    }
-                    else
-                    {
-                        m_current = m_current - 1;
-                    }
+                    m_current = (m_current + m_items.Count - 1) % m_items.Count;
                 }
             }
             if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
-                bool first_step = true;
-                while (first_step || m_current == m_combine_first)
+                m_current = (m_current + 1) % m_items.Count;
+                while (m_current == m_combine_first)
                 {
-                    first_step = false;
-                    if (m_current == m_items.Count - 1)
-                    {
-                        m_current = 0;
-                    }
-                    else
-                    {
-                        m_current = m_current + 1;
-                    }
+                    m_current = (m_current + 1) % m_items.Count;
                 }
             }
 
