@@ -167,7 +167,9 @@ namespace Game
 
             m_game_settings = (GameSettings)Load(typeof(GameSettings), "settings.xml");
             if (m_game_settings == null)
+            {
                 m_game_settings = new GameSettings();
+            }
             m_game_data_found = File.Exists(SavePath("game.xml"));
             m_game_data = new GameData();
 
@@ -209,7 +211,14 @@ namespace Game
         protected void ShowStartMenu()
         {
             m_state = GAME_STATE.START_MENU;
-            m_start_selection = m_game_data_found ? START_SELECTION.CONTINUE : START_SELECTION.NEW_GAME;
+            if (m_game_data_found)
+            {
+                m_start_selection = START_SELECTION.CONTINUE;
+            }
+            else
+            {
+                m_start_selection = START_SELECTION.NEW_GAME;
+            }
         }
 
         public void onNewGame()
@@ -241,13 +250,19 @@ namespace Game
 
             GameData data = (GameData)Load(typeof(GameData), "game.xml");
             if (data == null)
+            {
                 return;
+            }
             if (!quick_load)
+            {
                 SHOW_EXTRAS_ENDING = 0;
+            }
             StartGame(data);
             m_quick_load = quick_load;
             foreach (string id in data.m_items)
+            {
                 m_inventory.AddItem(id);
+            }
             m_restore_music = true;
             ChangeArea(data.m_area, data.m_view, false, data.m_camera_rot);
         }
@@ -255,7 +270,9 @@ namespace Game
         protected void StartGame(GameData data)
         {
             if (m_inventory != null)
+            {
                 m_inventory.Clear();
+            }
             m_game_data = data;
             m_inventory = new Inventory.InventoryManager(this);
             m_quick_load = false;
@@ -289,13 +306,17 @@ namespace Game
                 SHOW_EXTRAS_ENDING = 0;
             }
             else
+            {
                 ShowStartMenu();
+            }
         }
 
         protected void LeaveGame()
         {
             if (m_area != null)
+            {
                 m_area.Clear();
+            }
             m_area = null;
             m_next_area = null;
             m_active_trigger = null;
@@ -326,9 +347,13 @@ namespace Game
         public void onOptionsClosed()
         {
             if (m_state == GAME_STATE.OPTIONS)
+            {
                 m_state = GAME_STATE.START_MENU;
+            }
             else
+            {
                 m_game_menu.m_state = GameMenu.GAMEMENU_STATE.MENU;
+            }
         }
 
         public void onExtrasClosed()
@@ -389,10 +414,14 @@ namespace Game
             string name = m_next_area;
             m_next_area = null;
             if (m_next_door)
+            {
                 PlaySound(m_door_open);
+            }
 
             if (m_area != null)
+            {
                 m_area.Clear();
+            }
             m_active_trigger = null;
             onCursorOut();
 
@@ -400,12 +429,16 @@ namespace Game
             m_area.Load(this);
             m_game_data.m_area = name;
             if (m_state == GAME_STATE.ACTIVE_TRIGGER)
+            {
                 m_state = GAME_STATE.SCENE;
+            }
             View view = m_area.GetView(m_next_view);
             m_area.SetCurrentView(view);
             m_area.Init();
             if (m_next_rotation != null)
+            {
                 view.SetCameraRotation(m_next_rotation.Value);
+            }
 
             if (m_restore_music)
             {
@@ -433,8 +466,16 @@ namespace Game
                 case "UnlockEnding8": m_game_settings.m_extras_ending_8_unlocked = true; break;
                 case "Game.onTutorialYes":
                 case "Game.onTutorialNo":
-                    m_tutorial_state = s_event == "Game.onTutorialYes" ? TUTORIAL_STATE.MOVE_CURSOR : TUTORIAL_STATE.NONE;
-                    m_game_data.SetState("Game.Tutorial", s_event == "Game.onTutorialYes" ? "1" : "");
+                    if (s_event == "Game.onTutorialYes")
+                    {
+                        m_tutorial_state = TUTORIAL_STATE.MOVE_CURSOR;
+                        m_game_data.SetState("Game.Tutorial", "1");
+                    }
+                    else
+                    {
+                        m_tutorial_state = TUTORIAL_STATE.NONE;
+                        m_game_data.SetState("Game.Tutorial", "");
+                    }
                     m_state = GAME_STATE.SCENE;
                     m_update_cursor = true;
                     m_inventory_enabled = true;
@@ -442,19 +483,27 @@ namespace Game
             }
             // With the tutorial taken, the compass, once found, gets its own hint.
             if (s_event == "PickupCompass" && m_tutorial_state == TUTORIAL_STATE.NONE && m_game_data.GetState("Game.Tutorial") == "1")
+            {
                 m_tutorial_state = TUTORIAL_STATE.WAIT_FOR_COMPASS;
+            }
             // The unlocks are kept where the full version keeps its settings.
             if (s_event.StartsWith("UnlockEnding") && !Guide.IsTrialMode)
+            {
                 SaveSettings();
+            }
 
             if (m_area != null)
+            {
                 m_area.HandleEvent(s_event);
+            }
         }
 
         public void ActivateTrigger(Trigger trigger)
         {
             if (trigger != null && trigger.m_enabled)
+            {
                 trigger.Activate();
+            }
         }
 
         public void onCursorOut()
@@ -475,7 +524,9 @@ namespace Game
         public void PlaySound(SoundEffect sound, float volume = 1.0f, float pitch = 0.0f, float pan = 0.0f)
         {
             if (sound == null)
+            {
                 return;
+            }
             sound.Play(MathHelper.Clamp(volume * m_game_settings.m_sound_volume * 0.1f, 0.0f, 1.0f), pitch, pan);
         }
 
@@ -500,7 +551,9 @@ namespace Game
         public void FadeInMusic()
         {
             if (m_music_level >= 1.0f)
+            {
                 m_music_level = 0.0f;
+            }
             m_music_fade = 0.5f;
         }
 
@@ -519,7 +572,9 @@ namespace Game
             int i;
             Song[] songs = Songs();
             if (int.TryParse(index, out i) && i >= 0 && i < songs.Length)
+            {
                 return songs[i];
+            }
             return null;
         }
 
@@ -531,7 +586,9 @@ namespace Game
         protected void UpdateMusic(TimeSpan elapsed)
         {
             if (m_music_fade == 0.0f)
+            {
                 return;
+            }
             m_music_level += m_music_fade * (float)elapsed.TotalSeconds;
             if (m_music_level <= 0.0f || m_music_level >= 1.0f)
             {
@@ -549,7 +606,9 @@ namespace Game
         {
             string dir = Environment.GetEnvironmentVariable(SAVE_DIR_VARIABLE);
             if (string.IsNullOrEmpty(dir))
+            {
                 dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Game");
+            }
             return Path.Combine(dir, file);
         }
 
@@ -557,7 +616,9 @@ namespace Game
         {
             string path = SavePath(file);
             if (!File.Exists(path))
+            {
                 return null;
+            }
             using (FileStream stream = File.OpenRead(path))
                 return new XmlSerializer(type).Deserialize(stream);
         }
@@ -597,7 +658,9 @@ namespace Game
                 return false;
             }
             if (latch)
+            {
                 return false;
+            }
             latch = true;
             return true;
         }
@@ -623,7 +686,9 @@ namespace Game
                     break;
                 case GAME_STATE.CONTROLS:
                     if (Pressed(GS.Buttons.B == ButtonState.Pressed || KS.IsKeyDown(Keys.B), ref m_b_pressed))
+                    {
                         m_state = GAME_STATE.START_MENU;
+                    }
                     break;
                 case GAME_STATE.EXTRAS:
                     m_extras.Update(elapsed);
@@ -638,7 +703,9 @@ namespace Game
             {
                 m_volume_changed = false;
                 if (m_area != null)
+                {
                     HandleEvent("VolumeChanged");
+                }
             }
 
             base.Update(gameTime);
@@ -646,11 +713,37 @@ namespace Game
 
         protected void UpdateStartMenu(KeyboardState KS, GamePadState GS)
         {
-            START_SELECTION first = m_game_data_found ? START_SELECTION.CONTINUE : START_SELECTION.NEW_GAME;
+            START_SELECTION first;
+            if (m_game_data_found)
+            {
+                first = START_SELECTION.CONTINUE;
+            }
+            else
+            {
+                first = START_SELECTION.NEW_GAME;
+            }
             if (Pressed(GS.DPad.Down == ButtonState.Pressed || GS.ThumbSticks.Left.Y < -0.2f || KS.IsKeyDown(Keys.Down), ref m_down_pressed))
-                m_start_selection = m_start_selection == START_SELECTION.EXIT ? first : m_start_selection + 1;
+            {
+                if (m_start_selection == START_SELECTION.EXIT)
+                {
+                    m_start_selection = first;
+                }
+                else
+                {
+                    m_start_selection = m_start_selection + 1;
+                }
+            }
             if (Pressed(GS.DPad.Up == ButtonState.Pressed || GS.ThumbSticks.Left.Y > 0.2f || KS.IsKeyDown(Keys.Up), ref m_up_pressed))
-                m_start_selection = m_start_selection == first ? START_SELECTION.EXIT : m_start_selection - 1;
+            {
+                if (m_start_selection == first)
+                {
+                    m_start_selection = START_SELECTION.EXIT;
+                }
+                else
+                {
+                    m_start_selection = m_start_selection - 1;
+                }
+            }
 
             if (Pressed(GS.Buttons.A == ButtonState.Pressed || KS.IsKeyDown(Keys.Enter) || KS.IsKeyDown(Keys.A), ref m_a_pressed))
             {
@@ -672,9 +765,13 @@ namespace Game
         protected void UpdatePlay(TimeSpan elapsed, KeyboardState KS, GamePadState GS)
         {
             if (m_next_area != null)
+            {
                 DoChangeArea();
+            }
             if (m_area == null)
+            {
                 return;
+            }
 
             if (m_show_game_menu)
             {
@@ -699,7 +796,9 @@ namespace Game
             m_hud.Update(elapsed);
             m_inventory.Update(elapsed);
             if (m_area == null)
+            {
                 return;
+            }
 
             if (m_state == GAME_STATE.ASK_TUTORIAL && m_active_trigger == null && !m_hud.IsShowingText())
             {
@@ -718,13 +817,17 @@ namespace Game
                     foreach (Trigger trigger in view.m_triggers)
                     {
                         if (trigger.m_enabled && trigger.Collide())
+                        {
                             over = trigger;
+                        }
                     }
                 }
                 if (over == null)
                 {
                     if (m_over_trigger != null)
+                    {
                         onCursorOut();
+                    }
                 }
                 else if (over != m_over_trigger)
                 {
@@ -735,23 +838,33 @@ namespace Game
 
             m_area.Update(elapsed);
             if (m_area == null)
+            {
                 return;
+            }
             if (m_active_trigger != null)
+            {
                 m_active_trigger.Update(elapsed);
+            }
 
             // Presses a view has taken for itself this frame are already latched.
             bool ready = m_state == GAME_STATE.SCENE && m_active_trigger == null && m_input_enabled &&
                 m_inventory.m_state == Inventory.INVENTORY_STATE.IDLE && !m_hud.IsShowingText();
             if (Pressed(GS.Buttons.A == ButtonState.Pressed || KS.IsKeyDown(Keys.A) || KS.IsKeyDown(Keys.Enter), ref m_a_pressed) && ready)
+            {
                 ActivateTrigger(m_over_trigger);
+            }
             if (Pressed(GS.Buttons.B == ButtonState.Pressed || KS.IsKeyDown(Keys.B), ref m_b_pressed) && ready &&
                 m_area.m_current_view != null && (m_hud.m_state == HUD.HUD_STATE.BACK || m_hud.m_state == HUD.HUD_STATE.CANCEL))
+            {
                 ActivateTrigger(m_area.m_current_view.m_back_trigger);
+            }
             if (Pressed(GS.Buttons.X == ButtonState.Pressed || KS.IsKeyDown(Keys.C), ref m_x_pressed) && ready && m_inventory.FindItem("Compass"))
             {
                 m_hud.m_show_compass = !m_hud.m_show_compass;
                 if (m_tutorial_state == TUTORIAL_STATE.WAIT_FOR_COMPASS)
+                {
                     m_tutorial_state = TUTORIAL_STATE.NONE;
+                }
             }
 
             UpdateTutorial(KS, GS);
@@ -764,7 +877,9 @@ namespace Game
         protected void UpdateTutorial(KeyboardState KS, GamePadState GS)
         {
             if (m_state != GAME_STATE.SCENE || m_active_trigger != null || m_hud.IsShowingText())
+            {
                 return;
+            }
 
             if (m_tutorial_state != m_shown_tutorial_state)
             {
@@ -789,7 +904,9 @@ namespace Game
 
             if (m_tutorial_state == TUTORIAL_STATE.MOVE_CURSOR &&
                 (GS.ThumbSticks.Left != Vector2.Zero || KS.IsKeyDown(Keys.Left) || KS.IsKeyDown(Keys.Right) || KS.IsKeyDown(Keys.Up) || KS.IsKeyDown(Keys.Down)))
+            {
                 m_tutorial_state = TUTORIAL_STATE.WAIT_FOR_PICKUP;
+            }
         }
 
         #endregion
@@ -807,12 +924,16 @@ namespace Game
             bool play = m_state != GAME_STATE.INTRO && m_state != GAME_STATE.START_MENU && m_state != GAME_STATE.OPTIONS &&
                 m_state != GAME_STATE.CONTROLS && m_state != GAME_STATE.EXTRAS;
             if (play)
+            {
                 DrawPlay();
+            }
 
             GraphicsDevice.SetRenderTarget(null);
             GraphicsDevice.Clear(Color.Black);
             if (play)
+            {
                 DrawTarget();
+            }
 
             switch (m_state)
             {
@@ -834,7 +955,9 @@ namespace Game
                     break;
                 default:
                     if (m_show_game_menu)
+                    {
                         m_game_menu.Draw(m_SB);
+                    }
                     break;
             }
 
@@ -860,15 +983,21 @@ namespace Game
             GraphicsDevice.SetRenderTarget(m_RT);
             GraphicsDevice.Clear(Color.Black);
             if (m_area == null)
+            {
                 return;
+            }
             m_area.Draw(m_SB);
             GraphicsDevice.SetRenderTarget(m_RT);
             if (m_active_trigger != null)
+            {
                 m_active_trigger.Draw(m_SB);
+            }
             m_hud.Draw(m_SB);
             m_inventory.Draw(m_SB);
             if (m_show_cursor && !m_hud.IsShowingText())
+            {
                 m_cursor.Draw(m_SB);
+            }
         }
 
         /// <summary>
@@ -890,11 +1019,22 @@ namespace Game
             for (START_SELECTION s = START_SELECTION.CONTINUE; s <= START_SELECTION.EXIT; s++)
             {
                 if (s == START_SELECTION.CONTINUE && !m_game_data_found)
+                {
                     continue;
+                }
                 Texture2D entry = m_start_entries[(int)s];
                 position.X = (VIEW_RECT.Width - entry.Width) / 2;
                 // The selected entry is tinted red, as in the game menu.
-                m_SB.Draw(entry, position, s == m_start_selection ? new Color(255, 30, 30, 255) : Color.White);
+                Color color;
+                if (s == m_start_selection)
+                {
+                    color = new Color(255, 30, 30, 255);
+                }
+                else
+                {
+                    color = Color.White;
+                }
+                m_SB.Draw(entry, position, color);
                 position.Y += entry.Height;
             }
             m_SB.End();
