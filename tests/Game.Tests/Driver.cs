@@ -37,7 +37,9 @@ namespace Game.Tests
         public void Frames(int count)
         {
             for (int i = 0; i < count; i++)
+            {
                 m_game.RunOneFrame();
+            }
         }
 
         public void Hold(params Keys[] keys)
@@ -64,7 +66,9 @@ namespace Game.Tests
             for (int i = 0; i < max_frames; i++)
             {
                 if (condition())
+                {
                     return true;
+                }
                 m_game.RunOneFrame();
             }
             return condition();
@@ -88,7 +92,9 @@ namespace Game.Tests
             StartMenu();
             m_game.onNewGame();
             for (int i = 0; i + 1 < states.Length; i += 2)
+            {
                 m_game.m_game_data.SetState(states[i], states[i + 1]);
+            }
             m_game.ChangeArea(area, view, false);
             Frames(2);
         }
@@ -112,7 +118,9 @@ namespace Game.Tests
             m_game.Dispose();
             Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
             if (Directory.Exists(m_save_dir))
+            {
                 Directory.Delete(m_save_dir, true);
+            }
         }
     }
 }

@@ -228,7 +228,9 @@ namespace Game.Tests
                 for (int i = 0; i < 11; i++)
                 {
                     foreach (TextureAnimation a in new[] { once, turn })
+                    {
                         a.Update(TimeSpan.FromSeconds(0.1));
+                    }
                 }
                 Assert.Equal(Animation2D.ANIM_STATE.ANIM_STATE_STOPPED, once.m_state);
                 Assert.Equal(8, once.m_current_frame);

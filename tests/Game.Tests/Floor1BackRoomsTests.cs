@@ -49,7 +49,9 @@ namespace Game.Tests
                 // 7 4 8: the first dial down to 4, left round to the last dial and up through 9
                 // and 0 to 3, then the middle one down to 2.
                 foreach (Keys key in new Keys[] { Keys.Down, Keys.Down, Keys.Down, Keys.Left, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Left, Keys.Down })
+                {
                     d.Press(key);
+                }
                 Assert.Equal("", d.State("Cabin.Floor1.Room4.BriefcaseUnlocked"));
                 d.Press(Keys.Down);
                 Assert.Equal("1", d.State("Cabin.Floor1.Room4.BriefcaseUnlocked"));
@@ -99,9 +101,20 @@ namespace Game.Tests
                     string turns = step.TrimStart("0123456789".ToCharArray());
                     Select(d, bomb, int.Parse(step.Substring(0, step.Length - turns.Length)));
                     foreach (char c in turns)
-                        Turn(d, bomb, c == 'R' ? Keys.Right : Keys.Left);
+                    {
+                        if (c == 'R')
+                        {
+                            Turn(d, bomb, Keys.Right);
+                        }
+                        else
+                        {
+                            Turn(d, bomb, Keys.Left);
+                        }
+                    }
                     if (Driver.Get(bomb, "m_state").ToString() == "ROTATE_PLATE")
+                    {
                         d.Press(Keys.A);
+                    }
                 }
                 Assert.Equal("COMPLETED", Driver.Get(bomb, "m_state").ToString());
 
@@ -149,7 +162,9 @@ namespace Game.Tests
             Array cables = (Array)plate.GetType().GetField("m_cables").GetValue(plate);
             string s = "";
             foreach (object cable in cables)
+            {
                 s += cable.GetType().GetField("m_type").GetValue(cable) + " ";
+            }
             return s;
         }
 

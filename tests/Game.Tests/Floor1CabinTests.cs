@@ -80,7 +80,9 @@ namespace Game.Tests
                 Assert.True(d.Until(() =>
                 {
                     if ((int)Driver.Get(puzzle, "m_current_plate") == 2)
+                    {
                         return true;
+                    }
                     Driver.Set(puzzle, "m_ls_goal", Vector2.Zero);
                     Driver.Set(puzzle, "m_rs_goal", Vector2.Zero);
                     return false;
@@ -123,7 +125,9 @@ namespace Game.Tests
                 Floor1.Arrive(d, "VolumePuzzle", 200);
                 View puzzle = d.Current();
                 foreach (int button in new int[] { 1, 2, 4, 1, 4 })
+                {
                     Pour(d, puzzle, button);
+                }
                 Assert.Equal("6 5 0 5", Levels(puzzle));
 
                 Floor1.Reach(d, "PuzzleCompleted");

@@ -16,7 +16,15 @@ namespace Game.Tests
         public static string Where(Driver d)
         {
             Area area = d.m_game.m_area;
-            return area == null ? "no area" : area.m_name + "/" + (area.m_current_view == null ? "-" : area.m_current_view.m_name);
+            if (area == null)
+            {
+                return "no area";
+            }
+            if (area.m_current_view == null)
+            {
+                return area.m_name + "/-";
+            }
+            return area.m_name + "/" + area.m_current_view.m_name;
         }
 
         /// <summary>
@@ -65,8 +73,15 @@ namespace Game.Tests
             Assert.True(d.m_game.m_hud.IsShowingText() || d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP, "nothing asked at " + Where(d));
             bool pickup = d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP;
             d.Press(key);
-            bool answered = d.Until(() => pickup ? d.m_game.m_inventory.m_state != Inventory.INVENTORY_STATE.ASK_PICKUP :
-                !d.m_game.m_hud.IsShowingText() || d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP, 60);
+            bool answered;
+            if (pickup)
+            {
+                answered = d.Until(() => d.m_game.m_inventory.m_state != Inventory.INVENTORY_STATE.ASK_PICKUP, 60);
+            }
+            else
+            {
+                answered = d.Until(() => !d.m_game.m_hud.IsShowingText() || d.m_game.m_inventory.m_state == Inventory.INVENTORY_STATE.ASK_PICKUP, 60);
+            }
             Assert.True(answered, "still asking at " + Where(d));
         }
 
@@ -202,7 +217,9 @@ namespace Game.Tests
                 Assert.True(room3.m_triggers[0].m_enabled);
                 Assert.False(room3.m_triggers[2].m_enabled);
                 for (int i = 3; i <= 6; i++)
+                {
                     Assert.False(room3.m_triggers[i].m_enabled);
+                }
 
                 d.m_game.ChangeArea("Cabin.Floor1.Room5", "View_1", true);
                 d.Frames(2);

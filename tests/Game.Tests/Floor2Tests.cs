@@ -50,7 +50,9 @@ namespace Game.Tests
             Assert.True(d.Until(() => trigger.m_enabled && d.m_game.m_input_enabled, 120));
             Rectangle r = trigger.m_rect;
             if (trigger.m_area_type == CursorTrigger.AREATRIGGER_TYPE.RECTANGLE)
+            {
                 d.m_game.m_cursor.m_pos = new Vector2(r.X + r.Width, r.Y + r.Height);
+            }
             d.Frames(1);
             Assert.Same(trigger, d.m_game.m_over_trigger);
             d.Press(Keys.A);
@@ -104,7 +106,9 @@ namespace Game.Tests
         {
             FieldInfo f = view.GetType().GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance);
             if ((TimeSpan)f.GetValue(view) > TimeSpan.FromMilliseconds(1))
+            {
                 f.SetValue(view, TimeSpan.FromMilliseconds(1));
+            }
         }
 
         /// <summary>
@@ -115,7 +119,9 @@ namespace Game.Tests
             Assert.True(d.Until(() =>
             {
                 if (d.m_game.m_active_trigger == null)
+                {
                     Hurry(d.Current());
+                }
                 return d.Current().m_name == view;
             }, max_frames), d.Current().m_name);
         }
@@ -129,7 +135,9 @@ namespace Game.Tests
             FieldInfo state = view.GetType().GetField("m_text_state", BindingFlags.NonPublic | BindingFlags.Instance);
             FieldInfo timer = view.GetType().GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance);
             if (timer != null)
+            {
                 timer.SetValue(view, TimeSpan.Zero);
+            }
             Driver.Set(view, "m_text_index", index);
             Driver.Set(view, "m_text_alpha", 0.0f);
             state.SetValue(view, Enum.Parse(state.FieldType, "FADE_OUT"));
@@ -223,7 +231,9 @@ namespace Game.Tests
                 for (int plate = 4; plate >= 0; plate--)
                 {
                     if (plate < 4)
+                    {
                         d.Press(Keys.Left);
+                    }
                     d.Press(Keys.A);
                     for (int s = 0; s < steps[plate]; s++)
                     {
@@ -231,7 +241,9 @@ namespace Game.Tests
                         Assert.True(d.Until(() => Driver.Get(view, "m_state").ToString() != "ROTATING_PLATE_LEFT", 120));
                     }
                     if (plate > 0)
+                    {
                         d.Press(Keys.A);
+                    }
                 }
                 d.Settle();
                 Assert.Equal("Front_box_open", d.Current().m_name);
@@ -292,7 +304,14 @@ namespace Game.Tests
                 for (int i = 0; i < 300 && d.Current() == view && d.m_game.m_active_trigger == null; i++)
                 {
                     float balance = (float)Driver.Get(view, "m_balance");
-                    d.Hold(balance > 0 ? Keys.Left : Keys.Right);
+                    if (balance > 0)
+                    {
+                        d.Hold(Keys.Left);
+                    }
+                    else
+                    {
+                        d.Hold(Keys.Right);
+                    }
                     d.Frames(1);
                 }
                 d.Hold();
@@ -347,7 +366,9 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor2.Artroom", "Right_bowl_2");
                 foreach (string item in new string[] { "Ring", "Cross", "Napp" })
+                {
                     d.m_game.m_inventory.AddItem(item);
+                }
                 Assert.True(d.Use("Cross"));
                 d.Press(Keys.B);
                 d.Settle();
@@ -435,7 +456,9 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor2.Babyroom", "Front_puzzle");
                 foreach (string item in new string[] { "ToyDog", "ToyMonkey", "ToyRaccoon" })
+                {
                     d.m_game.m_inventory.AddItem(item);
+                }
                 string[] toys = { "ToyDog", "ToyMonkey", "ToyRaccoon" };
                 for (int slot = 0; slot < 3; slot++)
                 {
@@ -472,7 +495,9 @@ namespace Game.Tests
             {
                 d.Enter("Cabin.Floor2.Babyroom", "Front_puzzle");
                 foreach (string item in new string[] { "ToyDog", "ToyMonkey", "ToyRaccoon" })
+                {
                     d.m_game.m_inventory.AddItem(item);
+                }
                 int[] slots = { 0, 2, 1 };
                 string[] toys = { "ToyDog", "ToyRaccoon", "ToyMonkey" };
                 for (int i = 0; i < 3; i++)
@@ -506,7 +531,9 @@ namespace Game.Tests
                 d.Settle();
                 Assert.Equal("PicturePuzzle", d.Current().m_name);
                 foreach (int slot in new int[] { 5, 4, 1, 0, 3, 4, 1, 2, 5, 8, 7, 6, 3, 0, 1, 4, 7, 8 })
+                {
                     d.Click(3 + slot);
+                }
                 Assert.True(d.Until(() => d.State("Cabin.Floor2.Room8.PicturePuzzle.Completed") == "1", 120));
                 Assert.True(d.m_game.m_game_settings.m_extras7_unlocked);
                 d.Answer(Keys.A);
@@ -535,7 +562,9 @@ namespace Game.Tests
                 d.Settle();
                 View view = d.Current();
                 for (int slot = 0; slot < 9; slot++)
+                {
                     Assert.Equal(slot == 5 || slot == 7, view.m_triggers[3 + slot].m_enabled);
+                }
                 d.m_game.m_inventory.AddItem("Plate");
                 Assert.True(d.Use("Plate"));
                 Assert.True(d.m_game.m_hud.IsShowingText());
@@ -563,7 +592,14 @@ namespace Game.Tests
                 string[] pins = { "V4", "V6", "H6", "V5", "V7", "H0", "H4", "V2", "H2", "H7", "V3",
                     "H1", "V6", "V4", "H6", "V7", "V2", "H3", "V5", "H7", "V3", "H5" };
                 foreach (string pin in pins)
-                    d.Click((pin[0] == 'V' ? 0 : 8) + (pin[1] - '0'));
+                {
+                    int index = pin[1] - '0';
+                    if (pin[0] == 'H')
+                    {
+                        index += 8;
+                    }
+                    d.Click(index);
+                }
                 d.WaitFor("Left_zoom");
                 Assert.Equal("1", d.State("Cabin.Floor2.Room9.BallsPuzzle.Completed"));
                 Assert.True(d.m_game.m_game_settings.m_extras6_unlocked);
@@ -714,7 +750,9 @@ namespace Game.Tests
                 d.m_game.m_game_data.SetState("Handcuffs", "3");
                 d.m_game.m_inventory.AddItem("Handcuffs");
                 for (int i = 0; i < 3; i++)
+                {
                     Assert.True(d.Use("Handcuffs"));
+                }
                 Assert.False(d.m_game.m_inventory.FindItem("Handcuffs"));
                 Assert.Equal("1", d.State("Cabin.Basement.Bed_zoom.HC4"));
                 Assert.Equal("0", d.State("Game.SaveEmily"));
@@ -732,7 +770,9 @@ namespace Game.Tests
             d.m_game.m_game_data.SetState("Game.SaveEmily", emily);
             d.m_game.m_game_data.SetState("Game.SaveLisey", lisey);
             if (gun)
+            {
                 d.m_game.m_inventory.AddItem("GunLoaded");
+            }
             d.m_game.ChangeArea("White", "View_1", false);
             d.Frames(2);
             Floor2.SkipLines(d.Current(), 4);

@@ -18,7 +18,9 @@ namespace Game.Tests
         {
             d.Press(Keys.Escape);
             for (int i = 0; i < downs; i++)
+            {
                 d.Press(Keys.Down);
+            }
         }
 
         static string SavePath(Driver d)
