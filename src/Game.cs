@@ -211,13 +211,21 @@ namespace Game
         protected void ShowStartMenu()
         {
             m_state = GAME_STATE.START_MENU;
+            m_start_selection = FirstStartSelection();
+        }
+
+        /// <summary>
+        /// Continue leads the start menu while there is a save; without one it is not shown.
+        /// </summary>
+        protected START_SELECTION FirstStartSelection()
+        {
             if (m_game_data_found)
             {
-                m_start_selection = START_SELECTION.CONTINUE;
+                return START_SELECTION.CONTINUE;
             }
             else
             {
-                m_start_selection = START_SELECTION.NEW_GAME;
+                return START_SELECTION.NEW_GAME;
             }
         }
 
@@ -713,15 +721,7 @@ namespace Game
 
         protected void UpdateStartMenu(KeyboardState KS, GamePadState GS)
         {
-            START_SELECTION first;
-            if (m_game_data_found)
-            {
-                first = START_SELECTION.CONTINUE;
-            }
-            else
-            {
-                first = START_SELECTION.NEW_GAME;
-            }
+            START_SELECTION first = FirstStartSelection();
             if (Pressed(GS.DPad.Down == ButtonState.Pressed || GS.ThumbSticks.Left.Y < -0.2f || KS.IsKeyDown(Keys.Down), ref m_down_pressed))
             {
                 if (m_start_selection == START_SELECTION.EXIT)

@@ -742,6 +742,14 @@ namespace Game.Inventory
             }
         }
 
+        /// <summary>
+        /// The item one step to the left (-1) or right (1), round from one end to the other.
+        /// </summary>
+        protected int Step(int index, int direction)
+        {
+            return (index + direction + m_items.Count) % m_items.Count;
+        }
+
         protected bool LeftDown(KeyboardState KS, GamePadState GS)
         {
             return GS.DPad.Left == ButtonState.Pressed || GS.ThumbSticks.Left.X < -0.2f || KS.IsKeyDown(Keys.Left);
@@ -769,26 +777,12 @@ namespace Game.Inventory
 
             if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
-                if (m_current == 0)
-                {
-                    m_current = m_items.Count - 1;
-                }
-                else
-                {
-                    m_current = m_current - 1;
-                }
+                m_current = Step(m_current, -1);
                 m_message = "";
             }
             if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
-                if (m_current == m_items.Count - 1)
-                {
-                    m_current = 0;
-                }
-                else
-                {
-                    m_current = m_current + 1;
-                }
+                m_current = Step(m_current, 1);
                 m_message = "";
             }
             if (m_game.Pressed(GS.DPad.Down == ButtonState.Pressed || GS.ThumbSticks.Left.Y < -0.2f || KS.IsKeyDown(Keys.Down), ref m_game.m_down_pressed))
@@ -848,14 +842,7 @@ namespace Game.Inventory
                             break;
                         }
                         m_combine_first = m_current;
-                        if (m_current == m_items.Count - 1)
-                        {
-                            m_current = 0;
-                        }
-                        else
-                        {
-                            m_current = m_current + 1;
-                        }
+                        m_current = Step(m_current, 1);
                         m_state = INVENTORY_STATE.COMBINE;
                         break;
                     }
@@ -880,18 +867,18 @@ namespace Game.Inventory
             // The first item is skipped while choosing the second.
             if (m_game.Pressed(LeftDown(KS, GS), ref m_game.m_left_pressed))
             {
-                m_current = (m_current + m_items.Count - 1) % m_items.Count;
+                m_current = Step(m_current, -1);
                 while (m_current == m_combine_first)
                 {
-                    m_current = (m_current + m_items.Count - 1) % m_items.Count;
+                    m_current = Step(m_current, -1);
                 }
             }
             if (m_game.Pressed(RightDown(KS, GS), ref m_game.m_right_pressed))
             {
-                m_current = (m_current + 1) % m_items.Count;
+                m_current = Step(m_current, 1);
                 while (m_current == m_combine_first)
                 {
-                    m_current = (m_current + 1) % m_items.Count;
+                    m_current = Step(m_current, 1);
                 }
             }
 

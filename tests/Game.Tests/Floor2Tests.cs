@@ -148,6 +148,10 @@ namespace Game.Tests
     [Collection("Game")]
     public class Floor2AreaTests
     {
+        /// <summary>
+        /// From the game's start through every door of the second floor, the basement, the start
+        /// and White, each door raising its own event (or changing area as it does).
+        /// </summary>
         [Fact]
         public void EveryAreaLoadsFromItsDoor()
         {
