@@ -119,8 +119,8 @@ namespace Game
                     m_timer -= elapsed;
                     // Example: at 16 ms per frame the timer reads 1000, 984, … 8 ms, then -8 ms on
                     // the 63rd frame, the only frame that starts the sound and the animation until
-                    // onReset refills the timer.
-                    if (m_timer.TotalSeconds < 0)
+                    // onReset refills the timer; at 20 ms it reaches exactly 0 on the 50th.
+                    if (m_timer.TotalSeconds <= 0)
                     {
                         m_game.PlaySound(m_move_sound, 0.75f, 0, -1);
                         m_anim.Play(Animation2D.LOOP_TYPE.NO_LOOP);

@@ -19,6 +19,8 @@ namespace Game.Tests
             using (Driver d = new Driver())
             using (Floor1Run run = new Floor1Run())
             {
+                // Frames of 20 ms bring the shelf's one-second countdown to exactly zero.
+                d.m_game.TargetElapsedTime = TimeSpan.FromMilliseconds(20);
                 d.Enter("Cabin.Floor1.Room4", "View_1");
                 Game g = d.m_game;
                 Assert.False(g.m_input_enabled);
@@ -90,6 +92,7 @@ namespace Game.Tests
             using (Driver d = new Driver())
             using (Floor1Run run = new Floor1Run())
             {
+                d.m_game.TargetElapsedTime = TimeSpan.FromMilliseconds(20);
                 d.Enter("Cabin.Floor1.Room4", "BombPuzzle");
                 Game g = d.m_game;
                 View bomb = d.Current();

@@ -40,10 +40,13 @@ namespace Game.Tests
                 Assert.Equal("1", d.State("Cabin.Floor1.Room1.CarpetMoved"));
 
                 g.m_inventory.AddItem("Lockpick");
+                ProbeView probe = new ProbeView(g, g.m_area);
                 Assert.True(g.m_area.HandleUseEvent("Lockpick"));
                 Floor1.Arrive(d, "LockpickPuzzle", 200);
                 PickEveryPlate(d, d.Current());
                 Floor1.Arrive(d, "Hole_zoom", 200);
+                // The last plate completes the puzzle once, however long the fade back runs.
+                Assert.Single(probe.m_log, "Room1.LockpickPuzzle.Completed");
                 Assert.Equal("1", d.State("Cabin.Floor1.Room1.HatchUnlocked"));
                 Assert.Equal(2, d.Current().m_current_scene);
 

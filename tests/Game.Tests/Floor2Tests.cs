@@ -412,11 +412,23 @@ namespace Game.Tests
                 Assert.True(d.Until(() => Driver.Get(bowl, "m_ring_anim") == null, 600));
                 Assert.Equal("Right_bowl_1", d.Current().m_name);
                 Assert.Equal("", d.State("Cabin.Floor2.Artroom.Right_hole"));
+                // A bowl that holds an item takes no other until its own is taken back.
+                d.m_game.m_inventory.AddItem("Cross");
+                Assert.False(d.Use("Cross"));
+                Assert.Equal("1", d.State("Cabin.Floor2.Artroom.Right_bowl_1.Item"));
                 d.Click(0);
                 d.Press(Keys.A);
                 Assert.True(d.m_game.m_inventory.FindItem("Ring"));
                 Assert.Equal("", d.State("Cabin.Floor2.Artroom.Right_bowl_1.Item"));
                 Assert.False(d.Current().m_triggers[0].m_enabled);
+                foreach (string view in new string[] { "Right_bowl_2", "Right_bowl_3" })
+                {
+                    d.m_game.ChangeArea("Cabin.Floor2.Artroom", view, false);
+                    d.Frames(2);
+                    Assert.False(d.Use("Ring"));
+                }
+                Assert.Equal("3", d.State("Cabin.Floor2.Artroom.Right_bowl_2.Item"));
+                Assert.Equal("2", d.State("Cabin.Floor2.Artroom.Right_bowl_3.Item"));
             }
         }
     }
@@ -545,6 +557,9 @@ namespace Game.Tests
                 Assert.True(d.Use("Plate"));
                 d.WaitFor("View_1");
                 Assert.Equal("2", d.State("Cabin.Floor2.Room8.PicturePuzzle.Completed"));
+                // The open wall takes the place of the first stage's picture, layer 0 of its side.
+                System.Collections.IList left = (System.Collections.IList)Driver.Get(((SkyboxView)d.Current()).m_SBS, "m_left_layer_images");
+                Assert.Null(left[0]);
                 d.Activate(3);
                 d.Settle();
                 Assert.Equal("Left_hole", d.Current().m_name);

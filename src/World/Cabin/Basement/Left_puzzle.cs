@@ -126,8 +126,11 @@ namespace Game.World.Cabin.Basement
 				m_plates = null;
 			}
 
-			Array.Clear(m_squares, 0, m_squares.Length);
-			m_squares = null;
+			if( m_squares != null )
+			{
+				Array.Clear(m_squares, 0, m_squares.Length);
+				m_squares = null;
+			}
 			
 
 			base.Clear();

@@ -27,7 +27,8 @@ namespace Game.World.Cabin.Floor1.Room1
 			PICKING,
 			UNLOCK_PLATE,
 
-			COMPLETED
+			COMPLETED,
+			DONE
 		}
 		PUZZLE_STATE m_state;
 
@@ -224,11 +225,16 @@ namespace Game.World.Cabin.Floor1.Room1
 
 		public override void HandleEvent(string s_event)
 		{
-			// Full restart of the puzzle: pins, goals, timers and plate index, so a second entry
-			// starts at plate 0.
+			// Full restart of the puzzle: plates, pins, goals, timers and plate index, so a second
+			// entry starts at plate 0.
 			if (s_event == "LockpickPuzzle.Reset")
 			{
 				m_state = PUZZLE_STATE.PICKING;
+				for (int i = 0; i < 4; i++)
+				{
+					m_outer_plates[i].m_origin = new Vector2(m_outer_plate.Width - 20, m_outer_plate.Height - 20);
+					m_inner_plates[i].m_origin = new Vector2(m_inner_plate.Width - 40, m_inner_plate.Height - 40);
+				}
 				m_game.m_update_cursor = false;
 				m_game.m_show_cursor = false;
 				m_game.m_inventory_enabled = false;
@@ -290,6 +296,8 @@ namespace Game.World.Cabin.Floor1.Room1
 						m_game.HandleEvent("Room1.LockpickPuzzle.Completed");
 						m_game.PlaySound(m_gnissel_sound, 1.0f, 0, -1);
 						m_game.ActivateTrigger(m_back_trigger);
+						// Once: DONE waits out the fade back with nothing to do.
+						m_state = PUZZLE_STATE.DONE;
 
 						break;
 					}
@@ -568,9 +576,7 @@ namespace Game.World.Cabin.Floor1.Room1
 										m_outer_plates[3].m_origin.X = m_outer_plate.Width + 10;
 										m_outer_plates[3].m_origin.Y = m_outer_plate.Height + 10;
 										m_current_plate = 7;
-										// COMPLETED runs its block every Update after this, so the
-										// completion event, sound and trigger repeat each frame
-										// until the view changes.
+										// COMPLETED runs its block on the next Update, once.
 										m_state = PUZZLE_STATE.COMPLETED;
 										m_game.m_hud.FadeOut();
 									}

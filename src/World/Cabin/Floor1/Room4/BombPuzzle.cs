@@ -929,11 +929,11 @@ namespace Game.World.Cabin.Floor1.Room4
             {
                 if (m_plates[i] != null)
                 {
-                    // The plate drawn here is the current plate unless the puzzle is completed.
+                    // The current plate is drawn selected unless the puzzle is completed.
                     if (i != m_current_plate || m_state == PUZZLE_STATE.COMPLETED)
                         m_plates[i].Draw(SB, m_plate_bkg, m_cable, m_cable_end, m_mid_point_screw, false);
                     else
-                        m_plates[i].Draw(SB, m_plate_bkg, m_cable, m_cable_end, m_mid_point_screw, false);
+                        m_plates[i].Draw(SB, m_plate_bkg, m_cable, m_cable_end, m_mid_point_screw, true);
                 }
             }
 

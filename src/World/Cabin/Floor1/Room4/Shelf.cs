@@ -95,9 +95,9 @@ namespace Game.World.Cabin.Floor1.Room4
             if (m_timer.TotalSeconds > 0)
             {
                 m_timer -= elapsed;
-                // Fires once, on the frame the countdown crosses zero; after that the else branch
+                // Fires once, on the frame the countdown reaches zero; after that the else branch
                 // waits for the animation to stop.
-                if (m_timer.TotalSeconds < 0)
+                if (m_timer.TotalSeconds <= 0)
                 {
                     m_game.PlaySound(m_move_sound, 0.75f, 0.0f, -1.0f);
                     m_anim.Play(Animation2D.LOOP_TYPE.NO_LOOP);

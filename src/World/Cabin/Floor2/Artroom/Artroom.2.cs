@@ -197,10 +197,14 @@ namespace Game.World.Cabin.Floor2.Artroom
         /// <summary>
         /// Each item case consumes the inventory item, stores its value, refreshes the flags and
         /// starts a one-shot fade-in. Returning true reports the use as handled, and other items
-        /// fall through to the base view.
+        /// fall through to the base view, as does every item while the bowl holds one.
         /// </summary>
         public override bool HandleUseEvent(string s_event)
         {
+            if (m_show_cross || m_show_ring || m_show_napp)
+            {
+                return base.HandleUseEvent(s_event);
+            }
             switch (s_event)
             {
                 case "Ring":

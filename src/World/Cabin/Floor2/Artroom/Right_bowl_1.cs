@@ -212,10 +212,15 @@ namespace Game.World.Cabin.Floor2.Artroom
 
         /// <summary>
         /// The three bowl items are removed from the inventory, saved as the bowl value and
-        /// animated, and true marks the use as handled. Anything else goes to the base view.
+        /// animated, and true marks the use as handled. Anything else goes to the base view, as
+        /// does every item while the bowl holds one.
         /// </summary>
         public override bool HandleUseEvent(string s_event)
         {
+            if (m_show_cross || m_show_ring || m_show_napp)
+            {
+                return base.HandleUseEvent(s_event);
+            }
             switch (s_event)
             {
                 case "Ring":

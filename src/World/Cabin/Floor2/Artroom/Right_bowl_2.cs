@@ -153,6 +153,9 @@ namespace Game.World.Cabin.Floor2.Artroom
 
     public override bool HandleUseEvent( string s_event )
     {
+      // A bowl that holds an item takes no other until its own is picked up.
+      if( m_show_cross || m_show_ring || m_show_napp )
+        return base.HandleUseEvent( s_event );
       switch( s_event )
       {
         case "Ring":

@@ -188,9 +188,8 @@ namespace Game.World.Cabin.Floor2.Room8
                     break;
 
                 case "2":
-                    // Stage 2 also removes back layer 0. The constructor adds no back layer, so
-                    // this relies on one being present by this point.
-                    m_SBS.RemoveBackLayerImage(0);
+                    // Stage 2 also removes left layer 0, stage 1's picture, where stage 1 added it.
+                    m_SBS.RemoveLeftLayerImage(0);
                     m_SBS.AddLeftLayerImage(m_left_completed2, new Rectangle((int)(854), (int)(987 - 489), (int)(m_left_completed2.Width), (int)(m_left_completed2.Height)));
                     // The returned ids are kept so each item can later be removed on its own. An
                     // id of -1 means the item is not shown.
