@@ -488,7 +488,7 @@ namespace Game
 
             // The left arrow is flipped horizontally, and the flip does not move its drawn area,
             // so the arrow still covers pos.X to pos.X plus the arrow width.
-            pos.X += m_brightness.Width + 80 + m_arrow.Width;
+            pos.X += m_brightness.Width + 80;
             if( m_arrow_state == OPTIONS_ARROW_STATE.BRIGHTNESS_DECREASE )
                 SB.Draw( m_arrow, pos, null, c2, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.FlipHorizontally, 0.0f );
             else
@@ -522,7 +522,7 @@ namespace Game
             SB.Draw( m_sound, pos, c3 );
 
             // The sound row uses the brightness label width so that both rows line up.
-            pos.X += m_brightness.Width + 80 + m_arrow.Width;
+            pos.X += m_brightness.Width + 80;
             if( m_arrow_state == OPTIONS_ARROW_STATE.SOUND_DECREASE )
                 SB.Draw( m_arrow, pos, null, c2, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.FlipHorizontally, 0.0f );
             else

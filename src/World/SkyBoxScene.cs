@@ -1568,10 +1568,10 @@ namespace Game.World
                         // trigger's own collision image writes stencil 1 wherever its alpha is
                         // above zero, with colour writes off. Then a full-screen quad in the
                         // trigger's colour is drawn only where stencil equals 1. The
-                        // stencil-capable target is cleared of colour only, so earlier stencil
-                        // values stay until overwritten.
+                        // stencil-capable target is cleared of colour and stencil, so no earlier
+                        // trigger's hotspot is painted again.
                         SB.GraphicsDevice.SetRenderTarget(m_RT_collision);
-                        SB.GraphicsDevice.Clear(ClearOptions.Target, 
+                        SB.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.Stencil, 
                                                 Color.Transparent, 
                                                 0, 0);
 

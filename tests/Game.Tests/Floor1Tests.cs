@@ -189,7 +189,7 @@ namespace Game.Tests
                 Area a = d.m_game.m_area;
                 Assert.False(a.GetView("View_2").m_triggers[0].m_enabled);
                 View door = a.GetView("View_2_Door");
-                Assert.Equal(2, door.m_current_scene);
+                Assert.Equal(1, door.m_current_scene);
                 Assert.False(door.m_triggers[0].m_enabled);
                 Assert.False(door.m_triggers[1].m_enabled);
                 Assert.True(door.m_triggers[2].m_enabled);
@@ -373,7 +373,7 @@ namespace Game.Tests
                 Assert.True(a.GetView("View_2_WallHole").m_triggers[1].m_enabled);
                 Assert.True(g.m_area.HandleUseEvent("Plank"));
                 Floor1.Yes(d);
-                Assert.Equal(2, a.GetView("View_2_Door").m_current_scene);
+                Assert.Equal(1, a.GetView("View_2_Door").m_current_scene);
                 Assert.False(a.GetView("View_2_Door").m_triggers[0].m_enabled);
                 Assert.True(g.m_area.HandleUseEvent("Plank"));
                 Assert.True(g.m_hud.IsShowingText());
@@ -384,6 +384,25 @@ namespace Game.Tests
                 Assert.True(g.m_area.HandleUseEvent("Bucket"));
                 Assert.True(Floor1.Carries(d, "Bucket"));
                 Assert.Equal(0, a.GetView("View_2_Well").m_current_scene);
+                run.AssertClean();
+            }
+        }
+
+        /// <summary>
+        /// The whisper fades to its level under the sound setting, as a change of the setting
+        /// puts it.
+        /// </summary>
+        [Fact]
+        public void TheWhisperKeepsToTheSoundSetting()
+        {
+            using (Driver d = new Driver())
+            using (Floor1Run run = new Floor1Run())
+            {
+                d.m_game.m_game_settings.m_sound_volume = 5;
+                d.Enter("Outside.Outside_2", "View_2");
+                World.Outside.Outside_2 yard = (World.Outside.Outside_2)d.m_game.m_area;
+                Assert.True(d.Until(() => !(bool)Driver.Get(yard, "m_fade_in_whisper"), 120));
+                Assert.Equal(0.025, yard.m_whisper_inst.Volume, 3);
                 run.AssertClean();
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -833,6 +834,22 @@ namespace Game.Tests
                     Assert.Equal((string)c[5], ((ViewTrigger)d.m_game.m_active_trigger).m_to.m_name);
                     Assert.Equal((int)c[6], d.m_game.m_area.GetView("Grave").m_current_scene);
                 }
+
+                // An A still held from an earlier press chooses nothing; X and A pressed together
+                // take X's ending alone.
+                d.m_game.m_game_settings.m_extras_ending_6_unlocked = false;
+                ToTheChoice(d, true, "1", "1");
+                d.m_game.m_a_pressed = true;
+                d.Hold(Keys.A);
+                d.Frames(2);
+                Assert.True((bool)Driver.Get(d.Current(), "m_show_input"));
+                d.Hold();
+                d.Frames(1);
+                d.Hold(Keys.X, Keys.A);
+                d.Frames(1);
+                d.Hold();
+                Assert.False(Unlocked(d, 6));
+                Assert.Equal("ShootOW", ((ViewTrigger)d.m_game.m_active_trigger).m_to.m_name);
             }
         }
 
@@ -877,6 +894,25 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// The colour at the centre of the view drawn on its own.
+        /// </summary>
+        static Color Centre(Driver d, View view)
+        {
+            GraphicsDevice device = d.m_game.GraphicsDevice;
+            using (RenderTarget2D target = new RenderTarget2D(device, Game.VIEW_RECT.Width, Game.VIEW_RECT.Height))
+            using (SpriteBatch SB = new SpriteBatch(device))
+            {
+                device.SetRenderTarget(target);
+                device.Clear(Color.Black);
+                view.Draw(SB);
+                device.SetRenderTarget(null);
+                Color[] pixel = new Color[1];
+                target.GetData(0, new Rectangle(Game.VIEW_RECT.Width / 2, Game.VIEW_RECT.Height / 2, 1, 1), pixel, 0, 1);
+                return pixel[0];
+            }
+        }
+
         [Fact]
         public void ShootingOneselfWithTheLoadedGunFallsToTheGrave()
         {
@@ -886,6 +922,10 @@ namespace Game.Tests
                 ToTheChoice(d, true, "", "");
                 d.Press(Keys.A);
                 d.WaitFor("ShootSelf");
+                View shoot = d.Current();
+                Assert.True(d.Until(() => { Floor2.Hurry(shoot); return Driver.Get(shoot, "m_state").ToString() == "FALL"; }, 900));
+                // The shot's white flash covers the view as it starts to fade.
+                Assert.True(Centre(d, shoot).R > 200);
                 d.HurryTo("Grave");
                 Assert.Equal(0, d.Current().m_current_scene);
                 Assert.Equal(Game.GAME_STATE.ACTIVE_TRIGGER, d.m_game.m_state);

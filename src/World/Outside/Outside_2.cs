@@ -32,8 +32,8 @@ namespace Game.World.Outside
         public SoundEffect m_whisper;
         public SoundEffectInstance m_whisper_inst;
         /// <summary>
-        /// Target volume that the fades in Update stop at. VolumeChanged also scales it by the
-        /// settings volume × 0.1.
+        /// Target volume, before the settings volume × 0.1 scales it, for the fades in Update and
+        /// for VolumeChanged.
         /// </summary>
         public float m_whisper_vol = 0.05f;
         /// <summary>
@@ -246,7 +246,7 @@ namespace Game.World.Outside
                         // The fade direction comes from comparing the current volume with the new
                         // target. If they are equal, the fade-out branch is taken and Update
                         // clamps at once.
-                        if (m_whisper_inst.Volume < m_whisper_vol)
+                        if (m_whisper_inst.Volume < m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol)
                         {
                             m_fade_out_whisper = false;
                             m_fade_in_whisper = true;
@@ -262,7 +262,7 @@ namespace Game.World.Outside
                     {
                         // From 0.05, the fade in to 0.25 takes 0.2 s.
                         m_whisper_vol = 0.25f;
-                        if (m_whisper_inst.Volume < m_whisper_vol)
+                        if (m_whisper_inst.Volume < m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol)
                         {
                             m_fade_out_whisper = false;
                             m_fade_in_whisper = true;
@@ -295,17 +295,19 @@ namespace Game.World.Outside
             base.Update(elapsed);
 
 
+            float target = m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol;
+
             // Subtracting elapsed seconds means a full drop from 1 to 0 would take one second.
-            // Example: volume 0.25, target 0.05, a 0.1 s frame gives 0.15, and the next frame
-            // clamps to 0.05 and clears the flag.
+            // Example: volume 0.25, target 0.05 at full sound, a 0.1 s frame gives 0.15, and the
+            // next frame clamps to 0.05 and clears the flag.
             if (m_fade_out_whisper)
             {
                 float v = m_whisper_inst.Volume;
                 v -= (float)elapsed.TotalSeconds;
 
-                if (v <= m_whisper_vol)
+                if (v <= target)
                 {
-                    v = m_whisper_vol;
+                    v = target;
                     m_fade_out_whisper = false;
                 }
 
@@ -319,9 +321,9 @@ namespace Game.World.Outside
                 float v = m_whisper_inst.Volume;
                 v += (float)elapsed.TotalSeconds;
 
-                if (v >= m_whisper_vol)
+                if (v >= target)
                 {
-                    v = m_whisper_vol;
+                    v = target;
                     m_fade_in_whisper = false;
                 }
 

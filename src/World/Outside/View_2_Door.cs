@@ -96,7 +96,8 @@ namespace Game.World.Outside
 
         private void HandleBucketHandleRemoved()
         {
-            ChangeScene(2);
+            // The hole stays as the bucket left it: the view has no third scene.
+            ChangeScene(1);
             // Removing the handle also turns off the wall-hole zoom trigger at index 0.
             m_triggers[0].m_enabled = false;
         }

@@ -185,6 +185,7 @@ namespace Game.World.White
                         {
                             m_timer = new System.TimeSpan(0, 0, 3);
                             m_state = STATE.FADE_OUT_MUSIC;
+                            m_game.FadeOutMusic();
                         }
                         break;
                     }

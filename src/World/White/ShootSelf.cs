@@ -354,7 +354,7 @@ namespace Game.World.White
             else if (m_state == STATE.FALL || m_state == STATE.DEAD)
             {
                 m_fall_anim.Draw(SB);
-                if (m_gun_flash.m_state == AlphaAnimation.ANIM_STATE.ANIM_STATE_STOPPED)
+                if (m_gun_flash.m_state != AlphaAnimation.ANIM_STATE.ANIM_STATE_STOPPED)
                     m_gun_flash.Draw(SB);
             }
             else if (m_state == STATE.FAILED)

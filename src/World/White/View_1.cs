@@ -262,6 +262,7 @@ namespace Game.World.White
                                         // ending 7 uses the Grave trigger with m_music4 fading in.
                                         case 6:
                                             m_game.HandleEvent("UnlockEnding6");
+                                            m_game.HandleEvent("White.AllDead");
                                             m_game.ActivateTrigger(m_triggers[1]);
                                             break;
 
@@ -275,6 +276,7 @@ namespace Game.World.White
 
                                         case 8:
                                             m_game.HandleEvent("UnlockEnding8");
+                                            m_game.HandleEvent("White.AllDead");
                                             m_game.ActivateTrigger(m_triggers[1]);
                                             break;
                                     }
@@ -345,14 +347,14 @@ namespace Game.World.White
                 }
                 else
                     m_game.m_y_pressed = false;
-                m_game.m_a_pressed = false;
 
                 // A shoots Jim himself: with a loaded gun it unlocks ending 6, otherwise ending 8,
-                // and it then plays the ShootSelf trigger.
+                // and it then plays the ShootSelf trigger. A choice already taken this frame
+                // leaves m_show_input false and keeps it from a second one.
                 if ((GamePad.GetState(Game.PLAYER_INDEX).Buttons.A == ButtonState.Pressed ||
                     S.IsKeyDown(Keys.A)) && Game.SHOW_EXTRAS_ENDING == 0)
                 {
-                    if (!m_game.m_a_pressed)
+                    if (!m_game.m_a_pressed && m_show_input)
                     {
                         m_game.m_a_pressed = true;
 
@@ -374,7 +376,7 @@ namespace Game.World.White
                 if (GamePad.GetState(Game.PLAYER_INDEX).Buttons.Y == ButtonState.Pressed ||
                     S.IsKeyDown(Keys.Y))
                 {
-                    if (!m_game.m_y_pressed)
+                    if (!m_game.m_y_pressed && m_show_input)
                     {
                         m_game.m_y_pressed = true;
 
