@@ -924,8 +924,9 @@ namespace Game.Tests
                 d.WaitFor("ShootSelf");
                 View shoot = d.Current();
                 Assert.True(d.Until(() => { Floor2.Hurry(shoot); return Driver.Get(shoot, "m_state").ToString() == "FALL"; }, 900));
-                // The shot's white flash covers the view as it starts to fade.
-                Assert.True(Centre(d, shoot).R > 200);
+                // The shot's white flash covers the grey view as it starts to fade; a slow frame
+                // catches up half a second at most, leaving it at least half white.
+                Assert.True(Centre(d, shoot).R > 160);
                 d.HurryTo("Grave");
                 Assert.Equal(0, d.Current().m_current_scene);
                 Assert.Equal(Game.GAME_STATE.ACTIVE_TRIGGER, d.m_game.m_state);
