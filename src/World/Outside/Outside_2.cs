@@ -246,7 +246,7 @@ namespace Game.World.Outside
                         // The fade direction comes from comparing the current volume with the new
                         // target. If they are equal, the fade-out branch is taken and Update
                         // clamps at once.
-                        if (m_whisper_inst.Volume < m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol)
+                        if (m_whisper_inst.Volume < WhisperLevel())
                         {
                             m_fade_out_whisper = false;
                             m_fade_in_whisper = true;
@@ -262,7 +262,7 @@ namespace Game.World.Outside
                     {
                         // From 0.05, the fade in to 0.25 takes 0.2 s.
                         m_whisper_vol = 0.25f;
-                        if (m_whisper_inst.Volume < m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol)
+                        if (m_whisper_inst.Volume < WhisperLevel())
                         {
                             m_fade_out_whisper = false;
                             m_fade_in_whisper = true;
@@ -281,7 +281,7 @@ namespace Game.World.Outside
                         // keeps whatever volume its last fade left.
                         if (m_current_view.m_name == "View_2" || m_current_view.m_name == "View_2_Well")
                         {
-                            m_whisper_inst.Volume = m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol;
+                            m_whisper_inst.Volume = WhisperLevel();
                         }
                     } break;
             }
@@ -290,12 +290,20 @@ namespace Game.World.Outside
             base.HandleEvent(s_event);
         }
 
+        /// <summary>
+        /// The whisper's volume at m_whisper_vol, scaled by the settings volume × 0.1.
+        /// </summary>
+        private float WhisperLevel()
+        {
+            return m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol;
+        }
+
         public override void Update(TimeSpan elapsed)
         {
             base.Update(elapsed);
 
 
-            float target = m_game.m_game_settings.m_sound_volume * 0.1f * m_whisper_vol;
+            float target = WhisperLevel();
 
             // Subtracting elapsed seconds means a full drop from 1 to 0 would take one second.
             // Example: volume 0.25, target 0.05 at full sound, a 0.1 s frame gives 0.15, and the
