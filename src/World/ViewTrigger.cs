@@ -40,10 +40,10 @@ namespace Game
         public float m_fade_to_black_speed = 2.0f;
 
         /// <summary>
-        /// X pitch, Y yaw, handed to the target view when m_update_camera_roation is set.
+        /// X pitch, Y yaw, handed to the target view when m_update_camera_rotation is set.
         /// </summary>
         public Vector2 m_camera_rotation = Vector2.Zero;
-        public bool m_update_camera_roation = true;
+        public bool m_update_camera_rotation = true;
 
         public SoundEffect m_sound = null;
         public float m_sound_vol = 1.0f;
@@ -180,7 +180,7 @@ namespace Game
 
             if (m_to != null)
             {
-                if (m_update_camera_roation == true)
+                if (m_update_camera_rotation == true)
                 {
                     m_to.SetCameraRotation(m_camera_rotation);
                 }

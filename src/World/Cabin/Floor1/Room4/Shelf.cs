@@ -48,7 +48,7 @@ namespace Game.World.Cabin.Floor1.Room4
             // triggers[1] is the same trigger with rotation updates left on.
             ViewTrigger T = new ViewTrigger(m_game, this, m_room.GetView("View_1"), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK);
             T.m_fade_to_black_speed = 1.0f;
-            T.m_update_camera_roation = false;
+            T.m_update_camera_rotation = false;
             m_triggers.Add(T);
 
             T = new ViewTrigger(m_game, this, m_room.GetView("View_1"), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK);

@@ -63,7 +63,7 @@ namespace Game
                                                  m_room.GetView("View_1"),
                                                  ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK);
                 VT.m_fade_to_black_speed = 1.00f;
-                VT.m_update_camera_roation = false;
+                VT.m_update_camera_rotation = false;
                 // Index 0 is the trigger Update activates when the animation ends; it has camera
                 // rotation updating switched off.
                 m_triggers.Add(VT);
