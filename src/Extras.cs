@@ -108,7 +108,7 @@ namespace Game
         /// </summary>
         public virtual void Reset()
         {
-            m_pos = new Vector2(526, (float)Game.TS_AREA.Top + 128 + 28);
+            m_pos = new Vector2(526, Game.TS_AREA.Top + 128 + 28);
 
             m_current_id = 1;
 

@@ -220,8 +220,8 @@ namespace Game
                         // The first line sits horizontally centred with its bottom edge on the
                         // vertical middle. "Presents" starts at the middle, directly below it.
                         Vector2 pos = new Vector2(
-                            ((float)Game.VIEW_RECT.Width - dim.X) / 2.0f,
-                            (float)(Game.VIEW_RECT.Height / 2) - dim.Y);
+                            (Game.VIEW_RECT.Width - dim.X) / 2.0f,
+                            Game.VIEW_RECT.Height / 2 - dim.Y);
 
                         SB.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                         SB.DrawString(m_font, s, pos, Color.White * m_alpha);
@@ -229,8 +229,8 @@ namespace Game
                         s = "Presents";
                         dim = m_font.MeasureString(s);
                         pos = new Vector2(
-                            ((float)Game.VIEW_RECT.Width - dim.X) / 2.0f,
-                            (float)(Game.VIEW_RECT.Height / 2));
+                            (Game.VIEW_RECT.Width - dim.X) / 2.0f,
+                            Game.VIEW_RECT.Height / 2);
                         SB.DrawString(m_font, s, pos, Color.White * m_alpha);
 
                         SB.End();

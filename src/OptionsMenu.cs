@@ -474,7 +474,7 @@ namespace Game
 
             // Slider row width is the label, an 80-pixel gap, the left arrow, an 80-pixel value
             // area and the right arrow, so the row can be centered.
-            float w = (float)m_brightness.Width + 80 + (float)m_arrow.Width + 80 + (float)m_arrow.Width;
+            float w = m_brightness.Width + 80 + m_arrow.Width + 80 + m_arrow.Width;
             pos.X = ( Game.VIEW_RECT.Width - w ) / 2; // Get X position of slider
             pos.Y = 360; // Get Y position of brightness slider (auto-calculates for all other settings)
             pos.X += m_pos.X;
