@@ -527,28 +527,28 @@ namespace Game
                         Position.X = (Game.VIEW_RECT.Width - m_resume.Width) / 2;
                         Position.Y = 300;
 
-                        Color TOP = Color.White;
+                        Color NORMAL = Color.White;
                         // The selected entry is tinted red, and the others stay white.
-                        Color BOTTOM = new Color(255, 30, 30, 255);
+                        Color SELECTED = new Color(255, 30, 30, 255);
 
                         if (m_selection == GAMEMENU_SELECTION.RESUME)
                         {
-                            SB.Draw(m_resume, Position, BOTTOM);
+                            SB.Draw(m_resume, Position, SELECTED);
                         }
                         else
                         {
-                            SB.Draw(m_resume, Position, TOP);
+                            SB.Draw(m_resume, Position, NORMAL);
                         }
 
                         Position.X = (Game.VIEW_RECT.Width - m_options.Width) / 2;
                         Position.Y += m_resume.Height + 10;
                         if (m_selection == GAMEMENU_SELECTION.OPTIONS)
                         {
-                            SB.Draw(m_options, Position, BOTTOM);
+                            SB.Draw(m_options, Position, SELECTED);
                         }
                         else
                         {
-                            SB.Draw(m_options, Position, TOP);
+                            SB.Draw(m_options, Position, NORMAL);
                         }
 
 
@@ -556,11 +556,11 @@ namespace Game
                         Position.Y += m_options.Height;
                         if (m_selection == GAMEMENU_SELECTION.CONTROLS)
                         {
-                            SB.Draw(m_controls, Position, BOTTOM);
+                            SB.Draw(m_controls, Position, SELECTED);
                         }
                         else
                         {
-                            SB.Draw(m_controls, Position, TOP);
+                            SB.Draw(m_controls, Position, NORMAL);
                         }
 
                         Position.X = (Game.VIEW_RECT.Width - m_save.Width) / 2;
@@ -568,26 +568,26 @@ namespace Game
                         if (!m_save_disabled)
                         {
                             if (m_selection == GAMEMENU_SELECTION.SAVE)
-                                SB.Draw(m_save, Position, BOTTOM);
+                                SB.Draw(m_save, Position, SELECTED);
                             else
-                                SB.Draw(m_save, Position, TOP);
+                                SB.Draw(m_save, Position, NORMAL);
                         }
                         else
                         {
                             // When saving is disabled, the Save entry is still drawn, at 30%
                             // alpha, and navigation never selects it.
-                            SB.Draw(m_save, Position, TOP * 0.3f);
+                            SB.Draw(m_save, Position, NORMAL * 0.3f);
                         }
 
                         Position.X = (Game.VIEW_RECT.Width - m_exit.Width) / 2;
                         Position.Y += m_save.Height;
                         if (m_selection == GAMEMENU_SELECTION.EXIT)
                         {
-                            SB.Draw(m_exit, Position, BOTTOM);
+                            SB.Draw(m_exit, Position, SELECTED);
                         }
                         else
                         {
-                            SB.Draw(m_exit, Position, TOP);
+                            SB.Draw(m_exit, Position, NORMAL);
                         }
 
                         SB.End();
