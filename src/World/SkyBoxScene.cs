@@ -1153,16 +1153,16 @@ namespace Game.World
                 {
                     try
                     {
-                        // The value named aspectRatio is height over width and is passed as the
-                        // field of view in radians. For a 1280x720 view rect this gives 720/1280 =
+                        // The field of view is height over width, taken as radians. For a
+                        // 1280x720 view rect this gives 720/1280 =
                         // 0.5625 rad, about 32 degrees. The actual aspect argument is width over
                         // height, 1.777. The flag is cleared only after success, so a failure here
                         // is retried on the next update.
-                        float aspectRatio = (float)(Game.VIEW_RECT.Height) /
+                        float field_of_view = (float)(Game.VIEW_RECT.Height) /
                                             (float)Game.VIEW_RECT.Width;
 
                         m_camera.m_proj_matrix = Matrix.CreatePerspectiveFieldOfView(
-                                                 aspectRatio,
+                                                 field_of_view,
                                                  (float)Game.VIEW_RECT.Width /
                                                  (float)Game.VIEW_RECT.Height,
                                                  0.1f, 10.0f);
