@@ -237,7 +237,6 @@ namespace Game.World.Cabin.Floor1.Room4
 
             #region PLATES
 
-            Vector2 o;
             #region ROW 1
             // Plates are 160 px apart in a row, with midpoint studs 80 px either side. Each new
             // row starts 400 px left of the last plate and 80 px lower, which staggers the rows.
@@ -246,14 +245,12 @@ namespace Game.World.Cabin.Floor1.Room4
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.RED));
             m_mid_points.Add(pos + new Vector2(-80, 0));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate1", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate1", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.YELLOW));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate2", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate2", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.RED));
@@ -261,8 +258,7 @@ namespace Game.World.Cabin.Floor1.Room4
             // The red run enters from above plate index 2 and leaves below plate index 14
             // (m_red_end).
             m_red_start = pos + new Vector2(0, -80);
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate3", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate3", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             #endregion
 
@@ -273,25 +269,21 @@ namespace Game.World.Cabin.Floor1.Room4
             // The blue run enters to the left of plate index 3 and leaves to the right of plate
             // index 13 (m_blue_end).
             m_blue_start = pos + new Vector2(-80, 0);
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate4", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate4", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.YELLOW));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate5", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate5", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.BLUE));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate6", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate6", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.BLUE));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate7", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate7", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             #endregion
 
@@ -300,20 +292,17 @@ namespace Game.World.Cabin.Floor1.Room4
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.BLUE));
             m_mid_points.Add(pos + new Vector2(80, 0));
             m_mid_points.Add(pos + new Vector2(-80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate8", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate8", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.RED));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate9", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate9", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.YELLOW));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate10", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate10", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             #endregion
 
@@ -321,26 +310,22 @@ namespace Game.World.Cabin.Floor1.Room4
             pos += new Vector2(-400, 80);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.YELLOW));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate11", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate11", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.BLUE));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate12", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate12", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.RED));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate13", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate13", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.BLUE, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.BLUE));
             m_blue_end = pos + new Vector2(80, 0);
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate14", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate14", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             #endregion
 
@@ -350,20 +335,17 @@ namespace Game.World.Cabin.Floor1.Room4
             m_mid_points.Add(pos + new Vector2(80, 0));
             m_mid_points.Add(pos + new Vector2(-80, 0));
             m_red_end = pos + new Vector2(0, 80);
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate15", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate15", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.RED, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.RED));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate16", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate16", Trigger.TRIGGER_TYPE.USE_SMALL));
 
             pos += new Vector2(160, 0);
             m_plates.Add(new Plate(pos, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.YELLOW, Plate.CABLE_TYPE.BLACK, Plate.CABLE_TYPE.YELLOW));
             m_mid_points.Add(pos + new Vector2(80, 0));
-            o = pos;
-            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)o.X / 2 - 10, (int)o.Y / 2 - 10, (int)o.X / 2 + 10, (int)o.Y / 2 + 10), "Room4.BombPuzzle.Plate17", Trigger.TRIGGER_TYPE.USE_SMALL));
+            m_triggers.Add(new CursorTrigger(m_game, new Rectangle((int)pos.X / 2 - 10, (int)pos.Y / 2 - 10, (int)pos.X / 2 + 10, (int)pos.Y / 2 + 10), "Room4.BombPuzzle.Plate17", Trigger.TRIGGER_TYPE.USE_SMALL));
             #endregion
             #endregion
 
