@@ -29,7 +29,7 @@ namespace Game.World
                 // size is written out rather than taken from the texture.
                 m_SBS.AddBackLayerImage(m_room.m_CL.LoadTexture(m_room.m_content_path + "View_4/doll"), new Rectangle(590, 582, 102, 115));
 
-                m_scenes.Add((Scene)m_SBS);
+                m_scenes.Add(m_SBS);
                 m_SBS.SetNorthDir(SkyBoxScene.SKYBOX_SIDE.FRONT);
             }
 

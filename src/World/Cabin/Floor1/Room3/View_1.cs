@@ -65,7 +65,7 @@ namespace Game.World
                 m_SBS.SetUpTexture(m_room.m_CL.LoadTexture(m_room.m_content_path + "up"));
                 m_SBS.SetDownTexture(m_room.m_CL.LoadTexture(m_room.m_content_path + "down"));
 
-                m_scenes.Add((Scene)m_SBS);
+                m_scenes.Add(m_SBS);
                 // North is the back side, so the letters in the combination follow this
                 // orientation rather than the side names.
                 m_SBS.SetNorthDir(SkyBoxScene.SKYBOX_SIDE.BACK);

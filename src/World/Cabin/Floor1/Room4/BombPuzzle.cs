@@ -952,7 +952,7 @@ namespace Game.World.Cabin.Floor1.Room4
             if (m_state != PUZZLE_STATE.COMPLETED && m_state != PUZZLE_STATE.FAILED && m_state != PUZZLE_STATE.WAIT)
             {
                 Vector2 pos = Vector2.Zero;
-                pos.X = (int)Game.TS_AREA.Left;
+                pos.X = Game.TS_AREA.Left;
                 pos.Y = Game.TS_AREA.Bottom - m_LS.Height - 10 - m_a_button.Height;
 
                 SB.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
@@ -972,7 +972,7 @@ namespace Game.World.Cabin.Floor1.Room4
                 SB.Draw(m_a_button, pos, m_game.m_hud.m_color * m_game.m_hud.m_alpha);
                 SB.End();
 
-                pos.X += (int)m_a_button.Width + ((int)m_LS.Width - (int)m_a_button.Width) / 2 + 10;
+                pos.X += m_a_button.Width + (m_LS.Width - m_a_button.Width) / 2 + 10;
                 m_game.m_hud.DrawText(SB, "USE", pos, m_game.m_hud.m_color * m_game.m_hud.m_alpha);
             }
             #endregion
