@@ -18,12 +18,10 @@ namespace Game.World.Cabin.Floor1.Room5
     {
       base.Load( game );
 
-      View v;
-      // The views are created only for their constructors; v itself is never used afterwards.
-      v = new View_1( m_game, this );
-      v = new LabyrinthPuzzle( m_game, this );
-      v = new Left_zoom( m_game, this );
-      v = new Front_zoom( m_game, this );
+      new View_1( m_game, this );
+      new LabyrinthPuzzle( m_game, this );
+      new Left_zoom( m_game, this );
+      new Front_zoom( m_game, this );
 
       // Runs after all views exist, so GetView calls in each Setup can find the others.
       SetupViews();
