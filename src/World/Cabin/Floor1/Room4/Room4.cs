@@ -24,16 +24,16 @@ namespace Game.World.Cabin.Floor1.Room4
 		{
 			base.Load(game);
 
-            TextureAnimation bag = null;
+            TextureAnimation anim = null;
             
             // The shelf animation is built from three textures. It starts at frame 2 and plays at
             // 15 fps, with frames packed as 640×360 tiles, 35 in total.
-            bag = new TextureAnimation(game, m_CL, m_content_path + "Animations/Shelf/", 3, false);
-            bag.SetFPS(15);
-            bag.m_frame_smoothing = true;
-            bag.m_start_frame = 2;
-            bag.UseCombinedFrames(640, 360, 35);
-            m_CL.AddContent(bag);
+            anim = new TextureAnimation(game, m_CL, m_content_path + "Animations/Shelf/", 3, false);
+            anim.SetFPS(15);
+            anim.m_frame_smoothing = true;
+            anim.m_start_frame = 2;
+            anim.UseCombinedFrames(640, 360, 35);
+            m_CL.AddContent(anim);
 
             // Each view is constructed with this room; SetupViews runs only after all of them
             // exist.
