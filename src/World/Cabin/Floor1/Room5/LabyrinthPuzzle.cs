@@ -86,14 +86,14 @@ namespace Game.World.Cabin.Floor1.Room5
             // Screen-space projection with y pointing down, so sprite coordinates match the
             // viewport; the half-pixel shift lines texels up with pixels under the Direct3D 9
             // convention XNA 4.0 uses.
-            Matrix orthograpicProjection = Matrix.CreateOrthographicOffCenter(0, m_game.GraphicsDevice.Viewport.Width,
+            Matrix orthographicProjection = Matrix.CreateOrthographicOffCenter(0, m_game.GraphicsDevice.Viewport.Width,
                                                   m_game.GraphicsDevice.Viewport.Height, 0, 0, 1);
 
             Matrix halfPixelOffset = Matrix.CreateTranslation(-0.5f, -0.5f, 0);
             m_effect = new AlphaTestEffect(m_game.GraphicsDevice);
             m_effect.World = Matrix.Identity;
             m_effect.View = Matrix.Identity;
-            m_effect.Projection = halfPixelOffset * orthograpicProjection;
+            m_effect.Projection = halfPixelOffset * orthographicProjection;
             m_effect.VertexColorEnabled = true;
             // Alpha test with reference 0 drops fully transparent texels of the light mask, so
             // only its visible shape writes to the stencil buffer.
