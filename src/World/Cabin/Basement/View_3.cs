@@ -43,26 +43,26 @@ namespace Game.World.Cabin.Basement
             view_trigger.m_camera_rotation = new Vector2(0, (float)System.Math.PI);
 
             //back trigger
-            SkyBoxCursorTrigger view_trigger_back = new SkyBoxCursorTrigger(
+            SkyBoxCursorTrigger cursor_trigger = new SkyBoxCursorTrigger(
                                     m_game,
                                     m_room.m_CL,
                                     m_room.m_content_path + "Collision/view_2_back",
                                     view_trigger,
                                     Trigger.TRIGGER_TYPE.ZOOM);
 
-            m_SBS.AddBackTrigger(view_trigger_back);
-            m_triggers.Add(view_trigger_back);
+            m_SBS.AddBackTrigger(cursor_trigger);
+            m_triggers.Add(cursor_trigger);
 
             //door trigger
-            view_trigger_back = new SkyBoxCursorTrigger(
+            cursor_trigger = new SkyBoxCursorTrigger(
                                     m_game,
                                     m_room.m_CL,
                                     m_room.m_content_path + "Collision/view_3_door",
                                     "Basement.View_3.onDoor",
                                     Trigger.TRIGGER_TYPE.USE);
 
-            m_SBS.AddFrontTrigger(view_trigger_back);
-            m_triggers.Add(view_trigger_back);
+            m_SBS.AddFrontTrigger(cursor_trigger);
+            m_triggers.Add(cursor_trigger);
 
             // This is index 2 in m_triggers and is never attached to a skybox side. onUseDoor
             // activates it by that index.
