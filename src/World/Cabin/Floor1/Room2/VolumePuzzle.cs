@@ -725,31 +725,31 @@ namespace Game.World.Cabin.Floor1.Room2 {
       private int GetLargeLevelHeight( int level ) {
          switch ( level ) {
             case 1:
-               return 0xE;
+               return 14;
 
             case 2:
-               return 0x1C;
+               return 28;
 
             case 3:
-               return 0x2A;
+               return 42;
 
             case 4:
-               return 0x38;
+               return 56;
 
             case 5:
-               return 0x46;
+               return 70;
 
             case 6:
-               return 0x54;
+               return 84;
 
             case 7:
-               return 0x62;
+               return 98;
 
             case 8:
-               return 0x70;
+               return 112;
 
             case 9:
-               return 0x7E;
+               return 126;
 
             case 10:
                return 140;
@@ -764,16 +764,16 @@ namespace Game.World.Cabin.Floor1.Room2 {
                return 6;
 
             case 2:
-               return 0x14;
+               return 20;
 
             case 3:
-               return 0x22;
+               return 34;
 
             case 4:
-               return 0x30;
+               return 48;
 
             case 5:
-               return 0x3E;
+               return 62;
          }
          return 0;
       }
@@ -785,10 +785,10 @@ namespace Game.World.Cabin.Floor1.Room2 {
                return 10;
 
             case 2:
-               return 0x2A;
+               return 42;
 
             case 3:
-               return 0x4C;
+               return 76;
          }
          return 0;
       }

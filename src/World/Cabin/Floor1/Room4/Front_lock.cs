@@ -30,7 +30,7 @@ namespace Game.World.Cabin.Floor1.Room4
         /// <summary>
         /// Holds one texture per digit, so a dial's value can be used directly as the index.
         /// </summary>
-        private List<Texture2D> m_lock_textures = new List<Texture2D>(0xA);
+        private List<Texture2D> m_lock_textures = new List<Texture2D>(10);
         /// <summary>
         /// There are always three dials, indexed 0 to 2, and the left and right wrap in Update
         /// relies on that count.
@@ -58,7 +58,7 @@ namespace Game.World.Cabin.Floor1.Room4
             m_down_arrow = m_arrow;
 
             // This loads digit textures 0 through 9 in order, so entry i shows the digit i.
-            for (int i = 0; i < 0xA; i++ )
+            for (int i = 0; i < 10; i++ )
             {
                 m_lock_textures.Add(m_room.m_CL.LoadTexture(m_room.m_content_path + "Lock/" + i));
             }
