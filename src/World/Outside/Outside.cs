@@ -75,7 +75,7 @@ namespace Game.World.Outside
 			m_CL.AddContent(anim);
 
 			// View_1 is constructed before SetupViews, which builds the views.
-			View_1 v1 = new View_1(m_game, this);
+			new View_1(m_game, this);
 
 			this.SetupViews();
 			m_game.m_game_menu_enabled = true;
