@@ -54,8 +54,7 @@ namespace Game.World.Start
 
             m_anim = (TextureAnimation)m_room.m_CL.GetContent(m_room.m_content_path + "Intro/Animations/Climb/");
             m_scenes.Add(new SceneAnimation(m_anim, Animation2D.LOOP_TYPE.NO_LOOP));
-            Scene scene2 = new Scene(m_room.m_CL.LoadTexture(m_room.m_content_path + "Intro/" + "front_scene"));
-            m_scenes.Add(scene2);
+            m_scenes.Add(new Scene(m_room.m_CL.LoadTexture(m_room.m_content_path + "Intro/" + "front_scene")));
 
             // The animation is stopped here so it only starts once the WAIT state ends.
             m_anim.m_state = Animation2D.ANIM_STATE.ANIM_STATE_STOPPED;
