@@ -296,11 +296,9 @@ namespace Game.World.White
             if (m_show_input)
             {
                 KeyboardState S = Keyboard.GetState();
-                GamePadState G = GamePad.GetState(Game.PLAYER_INDEX);
-                GamePadButtons B = G.Buttons;
 
                 // X shoots White; it counts only in normal play.
-                if ((B.X == ButtonState.Pressed ||
+                if ((GamePad.GetState(Game.PLAYER_INDEX).Buttons.X == ButtonState.Pressed ||
                     S.IsKeyDown(Keys.X)) && Game.SHOW_EXTRAS_ENDING == 0)
                 {
                     if (!m_game.m_y_pressed)
