@@ -211,9 +211,9 @@ namespace Game.World.River
 
                     // A random value from GetRandom(-10, 10) times 0.001 gives a wobble of at most
                     // about 0.01 radians on each axis.
-                    float randX = (float)m_game.GetRandom(-10, 10);
+                    float randX = m_game.GetRandom(-10, 10);
                     Matrix x = Matrix.CreateRotationX(randX * 0.001f);
-                    float randY = (float)m_game.GetRandom(-10, 10);
+                    float randY = m_game.GetRandom(-10, 10);
                     Matrix y = Matrix.CreateRotationY(randY * 0.001f);
 
                     m_look_at_goal = m_look_at_emily;
@@ -353,7 +353,7 @@ namespace Game.World.River
                 Vector2 text_size = m_game.m_hud.m_font2.MeasureString(m_text);
                 // The text is centred across the view and sits two text heights above the bottom
                 // of the title-safe area.
-                Vector2 text_pos = new Vector2((Game.VIEW_RECT.Width - text_size.X) / 2, ((float)Game.TS_AREA.Bottom - text_size.Y * 2));
+                Vector2 text_pos = new Vector2((Game.VIEW_RECT.Width - text_size.X) / 2, (Game.TS_AREA.Bottom - text_size.Y * 2));
                 m_game.m_hud.DrawText3(SB, m_text, text_pos, Color.White * m_text_alpha);
             }
         }
