@@ -111,8 +111,9 @@ namespace Game.World.White
             switch (s_event)
             {
                 case "White.SaveAll":
-                    // SaveAll picks the ow pair (8,9), SaveEmily picks the Emily and Lisey pair
-                    // (4,5... indexes 4,5 hold lisey images), and AllDead picks 0.
+                    // Each outcome picks the first index of a pair: SaveAll the ow pair (8,9),
+                    // SaveEmily the lisey pair (4,5), SaveLisey the emily pair (2,3), SaveNone the
+                    // emily_lisey pair (6,7) and AllDead the all pair (0,1).
                     ChangeScene(8);
                     break;
 
