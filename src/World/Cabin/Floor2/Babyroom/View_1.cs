@@ -44,7 +44,7 @@ namespace Game.World.Cabin.Floor2.Babyroom
 		Texture2D m_front_raccoon_middle;
 
 		//Ids
-		int m_fron_coin_id = -1;
+		int m_front_coin_id = -1;
 		int m_back_napp_id = -1;
 		int m_back_monkey_id = -1;
 		int m_front_dog_left_id = -1;
@@ -84,7 +84,7 @@ namespace Game.World.Cabin.Floor2.Babyroom
 
 			//Front
 			m_SBS.SetFrontTexture(m_room.m_CL.LoadTexture(m_room.m_content_path + "front"));
-			m_fron_coin_id = m_SBS.AddFrontLayerImage(m_room.m_CL.LoadTexture(m_room.m_content_path + "front_coin"), new Rectangle(407, 754, 12, 12));
+			m_front_coin_id = m_SBS.AddFrontLayerImage(m_room.m_CL.LoadTexture(m_room.m_content_path + "front_coin"), new Rectangle(407, 754, 12, 12));
 
 			//Front toy
 			m_front_dog_left = m_room.m_CL.LoadTexture(m_room.m_content_path + "front_dog_left_small");
@@ -561,7 +561,7 @@ namespace Game.World.Cabin.Floor2.Babyroom
 			// The state is written here as well, so the load path and the pickup path leave the
 			// same saved value.
 			m_game.m_game_data.SetState("Cabin.Floor2.Babyroom.Coin", "0");
-			m_SBS.RemoveFrontLayerImage(m_fron_coin_id);
+			m_SBS.RemoveFrontLayerImage(m_front_coin_id);
 
 			//Remove trigger
 			m_triggers[0].m_enabled = false;
