@@ -494,7 +494,7 @@ namespace Game.World.Cabin.Floor2.Room8
                         switch (p.m_open_slot)
                         {
                             case 0:
-                                next_slot = GetLeftLoction();
+                                next_slot = GetLeftLocation();
                                 // The target is taken from the plate now in the slot, one grid
                                 // step away. A horizontal step is 246 px and a vertical step is
                                 // 138 px.
@@ -637,7 +637,7 @@ namespace Game.World.Cabin.Floor2.Room8
         /// These four helpers map a slot to its neighbour in the 3x3 grid. At an edge they return
         /// the same slot, and HandleEvent then finds no -1 there, so no move happens.
         /// </summary>
-        int GetLeftLoction()
+        int GetLeftLocation()
         {
             int id = m_current_location;
 
