@@ -482,13 +482,13 @@ namespace Game.World.Cabin.Floor2.Room8
                 {
                     // This is a slot index, not a plate id. It selects the m_plates entry whose
                     // m_open_slot EnablePuzzleTriggers set for this slot.
-                    int plate_id = int.Parse(id);
-                    Plate p = m_plates[plate_id];
+                    int slot = int.Parse(id);
+                    Plate p = m_plates[slot];
 
                     if (p != null)
                     {
                         // This must be set before the Get*Location calls, which read it.
-                        m_current_location = plate_id;
+                        m_current_location = slot;
                         int next_slot = -1;
 
                         switch (p.m_open_slot)
