@@ -44,7 +44,7 @@ namespace Game.World.Cabin.Floor2.Room8
             // down
             m_SBS.SetDownTexture(m_room.m_CL.LoadTexture(m_room.m_content_path + "down"));
 
-            m_scenes.Add((Scene)m_SBS);
+            m_scenes.Add(m_SBS);
 
             m_SBS.SetNorthDir(SkyBoxScene.SKYBOX_SIDE.FRONT);
 
@@ -183,19 +183,19 @@ namespace Game.World.Cabin.Floor2.Room8
                 case "1":
                     // Positions are written as a panorama coordinate minus a side offset. For
                     // example, 1191 - 589 gives a Y of 602 on the left texture.
-                    m_SBS.AddLeftLayerImage(m_left_completed1, new Rectangle((int)(858), (int)(1191 - 589), (int)(m_left_completed1.Width), (int)(m_left_completed1.Height)));
+                    m_SBS.AddLeftLayerImage(m_left_completed1, new Rectangle(858, 1191 - 589, m_left_completed1.Width, m_left_completed1.Height));
                     
                     break;
 
                 case "2":
                     // Stage 2 also removes left layer 0, stage 1's picture, where stage 1 added it.
                     m_SBS.RemoveLeftLayerImage(0);
-                    m_SBS.AddLeftLayerImage(m_left_completed2, new Rectangle((int)(854), (int)(987 - 489), (int)(m_left_completed2.Width), (int)(m_left_completed2.Height)));
+                    m_SBS.AddLeftLayerImage(m_left_completed2, new Rectangle(854, 987 - 489, m_left_completed2.Width, m_left_completed2.Height));
                     // The returned ids are kept so each item can later be removed on its own. An
                     // id of -1 means the item is not shown.
-                    m_left_pipe_id = m_SBS.AddLeftLayerImage(m_left_pipe, new Rectangle((int)(913), (int)(1197 - 508), (int)(m_left_pipe.Width), (int)(m_left_pipe.Height)));
-                    m_left_note_id = m_SBS.AddLeftLayerImage(m_left_note, new Rectangle((int)(916), (int)(1227 - 514), (int)(m_left_note.Width), (int)(m_left_note.Height)));
-                    m_left_cross_id = m_SBS.AddLeftLayerImage(m_left_cross, new Rectangle((int)(981), (int)(1228 - 514), (int)(m_left_cross.Width), (int)(m_left_cross.Height)));
+                    m_left_pipe_id = m_SBS.AddLeftLayerImage(m_left_pipe, new Rectangle(913, 1197 - 508, m_left_pipe.Width, m_left_pipe.Height));
+                    m_left_note_id = m_SBS.AddLeftLayerImage(m_left_note, new Rectangle(916, 1227 - 514, m_left_note.Width, m_left_note.Height));
+                    m_left_cross_id = m_SBS.AddLeftLayerImage(m_left_cross, new Rectangle(981, 1228 - 514, m_left_cross.Width, m_left_cross.Height));
                     // Once the compartment is open, the frame no longer leads to the puzzle and
                     // the hole becomes reachable instead.
                     m_triggers[2].m_enabled = false;
