@@ -51,7 +51,7 @@ namespace Game.World.Cabin.Floor2.Artroom
 
             m_enable_navigator = false;
             m_hud_state = HUD.HUD_STATE.BACK;
-            m_compass_dir = 1.5707964f;
+            m_compass_dir = MathHelper.PiOver2;
 
             m_open_sound = m_room.m_CL.LoadSound("Sound/drawer");
 

@@ -73,7 +73,7 @@ namespace Game.World.Cabin.Floor2.Babyroom
             m_enable_navigator = false;
             m_hud_state = HUD.HUD_STATE.BACK;
             // Pi radians, a half turn.
-            m_compass_dir = (float)Math.PI * 1.0f / 1.0f;
+            m_compass_dir = MathHelper.Pi;
         }
 
         /// <summary>

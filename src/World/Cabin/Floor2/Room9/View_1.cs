@@ -151,7 +151,7 @@ namespace Game.World.Cabin.Floor2.Room9
 					break;
 
 				case "Floor2.Room9.onBackRoom":
-					m_game.ChangeArea( "Cabin.Floor2.Room8", "View_1", false, new Vector2( 0.0f, (float)( Math.PI / 2 ) ) );
+					m_game.ChangeArea( "Cabin.Floor2.Room8", "View_1", false, new Vector2( 0.0f, MathHelper.PiOver2 ) );
 					break;
 
 				case "Cabin.Floor2.Room9.BallsPuzzle.Completed":
