@@ -440,7 +440,7 @@ namespace Game.World.Cabin.Floor2.Hallway
 
                     // The marker rotates by m_balance radians about its pivot at screen centre, so
                     // ±1.4 (the fail point) is about ±80°.
-                    SB.Draw(m_marker, new Vector2(((float)1280 / 2f), 0 + ((float)720 / 2f)), null, Color.White * 0.75f * m_alpha, m_balance, new Vector2(160, 180), 2.0f, SpriteEffects.None, 0);
+                    SB.Draw(m_marker, new Vector2((Game.VIEW_RECT.Width / 2f), 0 + (Game.VIEW_RECT.Height / 2f)), null, Color.White * 0.75f * m_alpha, m_balance, new Vector2(160, 180), 2.0f, SpriteEffects.None, 0);
                     SB.End();
 
                     Vector2 l = Vector2.Zero;
