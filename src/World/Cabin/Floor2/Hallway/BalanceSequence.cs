@@ -413,9 +413,9 @@ namespace Game.World.Cabin.Floor2.Hallway
                         break;
                 }
             }
-            catch (Exception fie)
+            catch (Exception ex)
             {
-                Console.WriteLine("BalanceSequence.Update: " + fie.Message);
+                Console.WriteLine("BalanceSequence.Update: " + ex.Message);
             }
         }
 
