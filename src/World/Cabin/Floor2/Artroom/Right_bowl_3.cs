@@ -5,8 +5,7 @@
  * enables the pickup trigger, and a fade-in animation plays over the bowl. Clicking the bowl asks
  * the inventory to pick the item back up, and the pickup event clears the key. Placing the Napp
  * while the other two bowls hold their matching values starts a one-second timer; when it runs
- * out, Right_hole is opened and the view fades back to View_1. Hand_zoom is a plain close-up whose
- * only exit leads back to View_1.
+ * out, Right_hole is opened and the view fades back to View_1.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -352,61 +351,6 @@ namespace Game.World.Cabin.Floor2.Artroom
                 SB.Draw(m_napp, new Vector2(552, 248), null, Color.White, 0.0f, Vector2.Zero, 2, SpriteEffects.None, 0);
                 SB.End();
             }
-        }
-    }
-
-    /// <summary>
-    /// Static close-up with only a back trigger; every other override simply defers to View.
-    /// </summary>
-    internal class Hand_zoom : View
-    {
-        public Hand_zoom(Game game, Area room)
-            : base(game, room)
-        {
-            m_name = "Hand_zoom";
-
-            m_scenes.Add(new Scene(m_room.m_CL.LoadTexture(m_room.m_content_path + "right_zoom_hand")));
-
-            m_enable_navigator = false;
-
-            m_hud_state = HUD.HUD_STATE.BACK;
-            m_compass_dir = MathHelper.PiOver2;
-        }
-
-        public override void Clear()
-        {
-            base.Clear();
-        }
-
-        public override void Setup()
-        {
-            m_back_trigger = new ViewTrigger(m_game, this, m_room.GetView("View_1"), ViewTrigger.VIEWTRIGGER_ANIM_TYPE.FADE_TO_BLACK);
-            m_back_trigger.m_camera_rotation = new Vector2(0.01875f, -4.993742f);
-        }
-
-        public override void Reset()
-        {
-            base.Reset();
-        }
-
-        public override void HandleEvent(string s_event)
-        {
-            base.HandleEvent(s_event);
-        }
-
-        public override bool HandleUseEvent(string s_event)
-        {
-            return base.HandleUseEvent(s_event);
-        }
-
-        public override void Update(TimeSpan elapsed)
-        {
-            base.Update(elapsed);
-        }
-
-        public override void Draw(SpriteBatch SB)
-        {
-            base.Draw(SB);
         }
     }
 }
