@@ -4,11 +4,11 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Game.Inventory.Items
 {
     /// <summary>
-    /// Its ID hides DiaryPage.ID with new, so each page keeps its own constant.
+    /// Each page has its own ID constant; the DiaryPage base class has none.
     /// </summary>
     public class DiaryPage06 : DiaryPage
     {
-        public new const string ID = "DiaryPage06";
+        public const string ID = "DiaryPage06";
 
         public DiaryPage06(Game game, ContentManager CM)
             : base(game, CM)

@@ -17,10 +17,9 @@ namespace Game.Inventory.Items
     public class DiaryPage10 : DiaryPage
     {
         /// <summary>
-        /// new hides the base class's ID constant, so DiaryPage10.ID names this page and not the
-        /// base one.
+        /// This page's own ID; the DiaryPage base class has none.
         /// </summary>
-        public new const string ID = "DiaryPage10";
+        public const string ID = "DiaryPage10";
         public DiaryPage10(Game game, ContentManager CM)
             :
             base(game, CM)
