@@ -138,8 +138,7 @@ namespace Game.Inventory.Items
             KeyboardState ks = Keyboard.GetState();
 
             GamePadState gs = GamePad.GetState(Game.PLAYER_INDEX);
-            GamePadThumbSticks gs_ts = gs.ThumbSticks;
-            if (gs_ts.Left.X <= -0.2f || 
+            if (gs.ThumbSticks.Left.X <= -0.2f || 
                 GamePad.GetState(Game.PLAYER_INDEX).DPad.Left == ButtonState.Pressed ||
                 ks.IsKeyDown(Keys.Left))
             {
