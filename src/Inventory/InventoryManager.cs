@@ -1062,57 +1062,57 @@ namespace Game.Inventory
         protected void DrawButtons(SpriteBatch SB, string a_label, string b_label, Color color, bool right)
         {
             SpriteFont font = m_game.m_hud.m_font;
-            Vector2 dim0;
+            Vector2 a_dim;
             if (a_label == null)
             {
-                dim0 = Vector2.Zero;
+                a_dim = Vector2.Zero;
             }
             else
             {
-                dim0 = font.MeasureString(a_label);
+                a_dim = font.MeasureString(a_label);
             }
-            Vector2 dim1;
+            Vector2 b_dim;
             if (b_label == null)
             {
-                dim1 = Vector2.Zero;
+                b_dim = Vector2.Zero;
             }
             else
             {
-                dim1 = font.MeasureString(b_label);
+                b_dim = font.MeasureString(b_label);
             }
-            float max = 0.0f;
+            float width = 0.0f;
             if (a_label != null)
             {
-                max += m_a_button.Width + 10 + dim0.X;
+                width += m_a_button.Width + 10 + a_dim.X;
             }
             if (a_label != null && b_label != null)
             {
-                max += 40;
+                width += 40;
             }
             if (b_label != null)
             {
-                max += m_b_button.Width + 10 + dim1.X;
+                width += m_b_button.Width + 10 + b_dim.X;
             }
 
-            float height = Math.Max(m_a_button.Height, Math.Max(dim0.Y, dim1.Y));
-            Vector2 pos = new Vector2((int)((Game.VIEW_RECT.Width - max) / 2), Game.TS_AREA.Bottom - height);
+            float height = Math.Max(m_a_button.Height, Math.Max(a_dim.Y, b_dim.Y));
+            Vector2 pos = new Vector2((int)((Game.VIEW_RECT.Width - width) / 2), Game.TS_AREA.Bottom - height);
             if (right)
             {
-                pos.X = Game.TS_AREA.Right - max;
+                pos.X = Game.TS_AREA.Right - width;
             }
 
             if (a_label != null)
             {
                 SB.Draw(m_a_button, new Vector2(pos.X, pos.Y + (height - m_a_button.Height) / 2), color);
                 pos.X += m_a_button.Width + 10;
-                DrawString(SB, font, a_label, new Vector2(pos.X, pos.Y + (height - dim0.Y) / 2), color);
-                pos.X += dim0.X + 40;
+                DrawString(SB, font, a_label, new Vector2(pos.X, pos.Y + (height - a_dim.Y) / 2), color);
+                pos.X += a_dim.X + 40;
             }
             if (b_label != null)
             {
                 SB.Draw(m_b_button, new Vector2(pos.X, pos.Y + (height - m_b_button.Height) / 2), color);
                 pos.X += m_b_button.Width + 10;
-                DrawString(SB, font, b_label, new Vector2(pos.X, pos.Y + (height - dim1.Y) / 2), color);
+                DrawString(SB, font, b_label, new Vector2(pos.X, pos.Y + (height - b_dim.Y) / 2), color);
             }
         }
 
